@@ -1,0 +1,143 @@
+// Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour (coroutines and Invoke timers run in Engine).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject _gameObject;
+
+        public GameObject gameObject => _gameObject;
+        public Transform transform => _gameObject?.transform;
+        public override string name { get => _gameObject?.name ?? base.name; set { if (_gameObject != null) _gameObject.name = value; } }
+        public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
+        public bool CompareTag(string t) => _gameObject.tag == t;
+
+        public T GetComponent<T>() => _gameObject.GetComponent<T>();
+        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
+        public bool TryGetComponent<T>(out T component) => _gameObject.TryGetComponent(out component);
+        public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
+        public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>(bool includeInactive) => _gameObject.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => _gameObject.GetComponentsInChildren<T>(includeInactive);
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => _gameObject.GetComponentsInChildren(includeInactive, results);
+        public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
+        public T GetComponentInParent<T>(bool includeInactive) => _gameObject.GetComponentInParent<T>(includeInactive);
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
+
+        public void SendMessage(string methodName) => _gameObject.SendMessage(methodName);
+        public void SendMessage(string methodName, object value) => _gameObject.SendMessage(methodName, value);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => _gameObject.SendMessage(methodName, value, options);
+        public void BroadcastMessage(string methodName) => _gameObject.BroadcastMessage(methodName);
+        public void BroadcastMessage(string methodName, object parameter) => _gameObject.BroadcastMessage(methodName, parameter);
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => _gameObject.BroadcastMessage(methodName, parameter, options);
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool _enabled = true;
+        public bool enabled { get => _enabled; set => Engine.SetEnabled(this, value); }
+        public bool isActiveAndEnabled => _enabled && _gameObject != null && _gameObject.activeInHierarchy;
+        /// <summary>Enable/disable hooks for the stand-in components that are not scripts.</summary>
+        internal virtual void OnEngineEnable() { }
+        internal virtual void OnEngineDisable() { }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool _awoken, _onEnableCalled, _started;
+
+        public bool useGUILayout { get; set; }
+
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var m = Engine.FindMethod(GetType(), methodName);
+            if (m == null) { Debug.LogError($"Coroutine '{methodName}' couldn't be started!"); return null; }
+            var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
+            return Engine.StartCoroutine(this, routine, methodName);
+        }
+        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine);
+        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, routine);
+        public void StopCoroutine(string methodName) => Engine.StopCoroutine(this, methodName);
+        public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
+
+        public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time, -1f);
+        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.Invoke(this, methodName, time, repeatRate);
+        public void CancelInvoke() => Engine.CancelInvoke(this, null);
+        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
+        public bool IsInvoking() => Engine.IsInvoking(this, null);
+        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
+
+        public static void print(object message) => Debug.Log(message);
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal IEnumerator routine;
+        internal string methodName;
+        internal bool done;
+        internal Stack<IEnumerator> stack = new();
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) => this.seconds = seconds;
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public virtual void Reset() { }
+    }
+
+    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        private readonly float _until;
+        public float waitTime { get; set; }
+        public WaitForSecondsRealtime(float time) { waitTime = time; _until = Time.unscaledTime + time; }
+        public override bool keepWaiting => Time.unscaledTime < _until - 1e-5f;
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+        public WaitUntil(Func<bool> predicate) => _predicate = predicate;
+        public override bool keepWaiting => !_predicate();
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+        public WaitWhile(Func<bool> predicate) => _predicate = predicate;
+        public override bool keepWaiting => _predicate();
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public virtual bool isDone { get; internal set; }
+        public virtual float progress => isDone ? 1f : 0f;
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+        private Action<AsyncOperation> _completed;
+        public event Action<AsyncOperation> completed
+        {
+            add { if (isDone) value(this); else _completed += value; }
+            remove => _completed -= value;
+        }
+        internal void Complete() { isDone = true; _completed?.Invoke(this); _completed = null; }
+    }
+}
