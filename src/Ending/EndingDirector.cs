@@ -1,8 +1,6 @@
 using DG.Tweening;
-using Functions;
 using System.Collections.Generic;
 using TMPro;
-using UI;
 using UnityEngine;
 using UnityEngine.Video;
 using UnityEngine.UI;

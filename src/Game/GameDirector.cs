@@ -440,7 +440,7 @@ namespace Game {
                             AudioManager.SingletonMonoBehaviour<AudioManager.BGMManager>.Instance.Play("BGM/maou_bgm_neorock83", 1f, 0f, 1f, true, false);
                         }
 
-                        musicInfo.Init(locales.gameBGM2s[(int)datas.locale][0], locales.gameBGM1s[(int)datas.locale][1]);
+                        musicInfo.Init(locales.gameBGM2s[(int)datas.locale][0], locales.gameBGM2s[(int)datas.locale][1]);
                         DOVirtual.DelayedCall(1f, () => {
                             musicInfo.InOut();
                         });
@@ -670,6 +670,7 @@ namespace Game {
         private void OnGameOvered()
         {
             stageNo = 1;
+            datas.stageNo = 1;
             // When no FadeManager object exists, the scene loads directly without a fade.
             if (GameObject.Find("FadeManager") != null) {
                 FadeManager.Instance.LoadScene("ResultScene", 1f);
@@ -684,6 +685,7 @@ namespace Game {
         public void OnGameCleared()
         {
             stageNo = 1;
+            datas.stageNo = 1;
             if (GameObject.Find("FadeManager") != null) {
                 FadeManager.Instance.LoadScene("EndingScene", 1f);
             } else {

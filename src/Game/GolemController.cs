@@ -28,7 +28,8 @@ namespace Game
             Idle,
             ChaseWalk,
             FreeWalk,
-            Death
+            Death,
+            Destruction
         };
         public Modes mode = Modes.Wait;
         private Rigidbody _rigbody;
@@ -235,6 +236,26 @@ namespace Game
                         _animator.SetTrigger("isAttackAoE");
                     }
                     _isAttack = true;
+                }
+            }
+            else if (other.gameObject.tag == "Player" && mode == Modes.Death)
+            {
+                // As the chest takes the key: the bomb held at the knocked-down golem is used on
+                // it, and once used (OnUsedEquipe) it blows the golem to pieces.
+                var player = other.GetComponent<PlayerController>();
+                var gameDirector = FindAnyObjectByType<GameDirector>();
+                if (player.equipe == PlayerController.Equipes.Bomb)
+                {
+                    gameDirector.SetIsBombFireable(true);
+                    player.OnUseEquipe();
+                }
+                if (player.isUsedEquipe && gameDirector.GetIsBombFireable())
+                {
+                    player.isUsedEquipe = false;
+                    mode = Modes.Destruction;
+                    SingletonMonoBehaviour<SEManager>.Instance.Play(SEPath.EXPLOSION082_SHORT);
+                    BroadcastMessage("JustBreak", SendMessageOptions.DontRequireReceiver);
+                    gameDirector.OnGolemDestroyed();
                 }
             }
         }

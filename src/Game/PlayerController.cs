@@ -532,7 +532,7 @@ namespace Game
                             // A dead Golem, or one in Destruction mode, neither hurts nor pushes.
                             // Otherwise the push is horizontal, away from the first contact point,
                             // with strength boundsPower.
-                            if (!golem.isDeath && golem.mode != GolemController.Mode.Destruction)
+                            if (!golem.isDeath && golem.mode != GolemController.Modes.Destruction)
                             {
                                 damagePoint = golem.damagePoint;
                                 Vector3 golemNormalized = transform.position - collision.contacts[0].point;

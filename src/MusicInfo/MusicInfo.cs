@@ -7,6 +7,15 @@ namespace MusicInfo
 {
     public class MusicInfo : MonoBehaviour
     {
+        /// <summary>
+        /// Indices of the title and the composer in the locales' BGM tables.
+        /// </summary>
+        public enum RankingInfoText
+        {
+            Title,
+            Composer
+        }
+
         [Header("Assets")]
         [SerializeField]
         private Panel mainPanel;

@@ -95,6 +95,7 @@ namespace Ranking
             {
                 Debug.LogError("Failed to get ranking: " + request.error);
 
+                networkErrorText.text = locales.receiveErrorText[(int)datas.locale];
                 ShowNetworkError();
 
                 DOVirtual.DelayedCall(3, () =>

@@ -39,7 +39,7 @@ namespace Select
         [SerializeField] private SceneLoader sceneLoader;
 
         [Header("Parameter")]
-        public Datas datas = new();
+        public global::Datas datas = new();
 
         public float scanInterval = 1.0f;
 
@@ -137,7 +137,7 @@ namespace Select
             datas.playerName = playerName;
 
             // Expects a stored number that names a Difficulty member.
-            datas.difficulty = (Datas.Difficulty)difficultyNo;
+            datas.difficulty = (global::Datas.Difficulty)difficultyNo;
 
             datas.playerNo = GetPlayerNumber();
 
@@ -456,7 +456,7 @@ namespace Select
 
                         // The front label is looked up in difficultyLevels, so labels must be
                         // unique; a repeat resolves to its first index.
-                        datas.difficulty = (Datas.Difficulty)Array.IndexOf(configs.difficultyLevels, difficultyText.text);
+                        datas.difficulty = (global::Datas.Difficulty)Array.IndexOf(configs.difficultyLevels, difficultyText.text);
                     }
                 });
             }

@@ -31,6 +31,7 @@ namespace UnityEngine
         public void SendMessage(string methodName) => _gameObject.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => _gameObject.SendMessage(methodName, value);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => _gameObject.SendMessage(methodName, value, options);
+        public void SendMessageUpwards(string methodName, SendMessageOptions options) => _gameObject.SendMessageUpwards(methodName, null, options);
         public void BroadcastMessage(string methodName) => _gameObject.BroadcastMessage(methodName);
         public void BroadcastMessage(string methodName, object parameter) => _gameObject.BroadcastMessage(methodName, parameter);
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => _gameObject.BroadcastMessage(methodName, parameter, options);

@@ -42,7 +42,13 @@ namespace UnityEngine
         }
 
         internal override void OnEngineEnable() => SyncScreenCanvases();
-        public static void ForceUpdateCanvases() { }
+        public static void ForceUpdateCanvases() => RaiseWillRender();
+
+        public delegate void WillRenderCanvases();
+        /// <summary>Raised once a frame, after LateUpdate, before the (stand-in) rendering.</summary>
+        public static event WillRenderCanvases willRenderCanvases;
+        internal static void RaiseWillRender() => willRenderCanvases?.Invoke();
+        internal static void ClearHandlers() => willRenderCanvases = null;
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -62,6 +68,9 @@ namespace UnityEngine
         public float GetAlpha() => _alpha;
         public void SetColor(Color c) => _color = c;
         public Color GetColor() => _color;
+        private Mesh _mesh;
+        public void SetMesh(Mesh mesh) => _mesh = mesh;
+        public Mesh GetMesh() => _mesh;
         public void Clear() { }
     }
 
@@ -431,6 +440,7 @@ namespace UnityEngine
         public RenderTextureFormat format { get; }
         public int depth { get; set; }
         public bool useMipMap { get; set; }
+        public int anisoLevel { get; set; }
         public bool autoGenerateMips { get; set; }
         public bool IsCreated() => _created;
         private bool _created;
@@ -564,6 +574,17 @@ namespace UnityEngine
         public float range = 10f;
     }
 
+    public static class SystemInfo
+    {
+        public static int maxTextureSize => 16384;
+    }
+
+    /// <summary>Immediate-mode GUI: nothing is drawn by the stand-in renderer.</summary>
+    public static class GUI
+    {
+        public static void DrawTexture(Rect position, Texture image) { }
+    }
+
     public static class Gizmos
     {
         public static Color color { get; set; }
@@ -595,25 +616,35 @@ namespace UnityEngine
         public void SetKeys(GradientColorKey[] c, GradientAlphaKey[] a) { colorKeys = c; alphaKeys = a; }
         public Color Evaluate(float t)
         {
-            var c = Sample(colorKeys.Select(k => (k.time, k.color)).ToArray(), t, Color.LerpUnclamped);
-            var a = Sample(alphaKeys.Select(k => (k.time, new Color(0, 0, 0, k.alpha))).ToArray(), t, Color.LerpUnclamped);
-            c.a = a.a;
+            var c = Color.white;
+            var n = colorKeys.Length;
+            if (n > 0)
+            {
+                var i = Upper(n, k => colorKeys[k].time, t);
+                c = i == 0 ? colorKeys[0].color : i == n ? colorKeys[n - 1].color
+                    : mode == GradientMode.Fixed ? colorKeys[i].color
+                    : Color.LerpUnclamped(colorKeys[i - 1].color, colorKeys[i].color, Frac(colorKeys[i - 1].time, colorKeys[i].time, t));
+            }
+            n = alphaKeys.Length;
+            if (n > 0)
+            {
+                var i = Upper(n, k => alphaKeys[k].time, t);
+                c.a = i == 0 ? alphaKeys[0].alpha : i == n ? alphaKeys[n - 1].alpha
+                    : mode == GradientMode.Fixed ? alphaKeys[i].alpha
+                    : Mathf.LerpUnclamped(alphaKeys[i - 1].alpha, alphaKeys[i].alpha, Frac(alphaKeys[i - 1].time, alphaKeys[i].time, t));
+            }
             return c;
         }
-        private Color Sample((float time, Color value)[] keys, float t, Func<Color, Color, float, Color> lerp)
+
+        /// <summary>Index of the first key at or after t (keys are in time order, as Unity keeps them).</summary>
+        private static int Upper(int n, Func<int, float> time, float t)
         {
-            if (keys.Length == 0) return Color.white;
-            keys = keys.OrderBy(k => k.time).ToArray();
-            if (t <= keys[0].time) return keys[0].value;
-            for (var i = 1; i < keys.Length; i++)
-                if (t <= keys[i].time)
-                {
-                    if (mode == GradientMode.Fixed) return keys[i].value;
-                    var span = keys[i].time - keys[i - 1].time;
-                    return lerp(keys[i - 1].value, keys[i].value, span <= 0 ? 1 : (t - keys[i - 1].time) / span);
-                }
-            return keys[^1].value;
+            if (t <= time(0)) return 0;
+            for (var i = 1; i < n; i++) if (t <= time(i)) return i;
+            return n;
         }
+
+        private static float Frac(float a, float b, float t) => b - a <= 0 ? 1f : (t - a) / (b - a);
     }
 
     public struct Keyframe

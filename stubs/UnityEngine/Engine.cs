@@ -52,6 +52,7 @@ namespace UnityEngine
             Cursor.visible = true; Cursor.lockState = CursorLockMode.None;
             SceneManager.ClearHandlers();
             InputSystem.InputSystem.ResetDevices();
+            Canvas.ClearHandlers();
             Resetting?.Invoke();
         }
 
@@ -145,21 +146,20 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Objects addressed by a command: a name, or a path whose last parts must match the object's own
-        /// name and its ancestors' names (e.g. "ExitSystem/StartButton").
+        /// Objects addressed by a command: a name, or a path whose last part is the object's own name and whose
+        /// earlier parts name its ancestors, nearest last (e.g. "ExitSystem/StartButton").
         /// </summary>
         public static IEnumerable<GameObject> FindByPath(string path, bool includeInactive)
         {
             var parts = path.Trim('/').Split('/');
             foreach (var g in AllObjects(includeInactive))
             {
-                var t = g.transform; var ok = true;
-                for (var i = parts.Length - 1; i >= 0; i--)
-                {
-                    if (t == null || t.gameObject.name != parts[i]) { ok = false; break; }
-                    t = t._parent;
-                }
-                if (ok) yield return g;
+                if (g.name != parts[^1]) continue;
+                var t = g.transform._parent;
+                var i = parts.Length - 2;
+                for (; i >= 0 && t != null; t = t._parent)
+                    if (t.gameObject.name == parts[i]) i--;
+                if (i < 0) yield return g;
             }
         }
 
@@ -546,6 +546,7 @@ namespace UnityEngine
             RunInvokes();
             try { LateTick?.Invoke(); } catch (Exception e) { ReportException(e); }
             Call("LateUpdate");
+            try { Canvas.RaiseWillRender(); } catch (Exception e) { ReportException(e); }
             RunCoroutines(true);
 
             foreach (var (obj, at) in _pendingDestroy.ToList())
@@ -604,19 +605,31 @@ namespace UnityEngine
 
             activeScene = name;
             activeSceneIndex = SceneIndex(name);
+            Construct(setup);
+            var scene = SceneManager.GetActiveScene();
+            SceneManager.RaiseLoaded(scene, old);
+        }
+
+        /// <summary>
+        /// Builds objects as a scene file would be read: no Awake/OnEnable while build runs, then the serialized
+        /// fields of the new roots are filled, then their active components get Awake/OnEnable in hierarchy order.
+        /// </summary>
+        public static void Construct(Action build)
+        {
+            var before = new HashSet<GameObject>(_roots);
+            var was = _loading;
             _loading = true;
-            try { setup(); }
+            try { build(); }
             catch (Exception e) { ReportException(e); }
-            var sceneRoots = _roots.Where(r => r._scene == name).ToList();
-            foreach (var r in sceneRoots) Fill(r);
-            _loading = false;
+            var created = _roots.Where(r => !before.Contains(r)).ToList();
+            foreach (var r in created) Fill(r);
+            _loading = was;
+            if (was) return;
             Canvas.SyncScreenCanvases();
-            foreach (var r in _roots.Where(r => r._scene == name).ToList())
+            foreach (var r in created)
                 foreach (var g in Subtree(r, false).ToList())
                     foreach (var b in g._components.OfType<Behaviour>().ToList())
                         if (g.activeInHierarchy) Activate(b);
-            var scene = SceneManager.GetActiveScene();
-            SceneManager.RaiseLoaded(scene, old);
         }
 
         // ---------------------------------------------------------------- serialized fields
