@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using ScriptableEvent;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.InputSystem;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace Example
@@ -43,6 +45,7 @@ namespace Example
             var drawer = Build.Go("MouseLineDrawer", canvas.transform).AddComponent<HelpSystem.MouseLineDrawer>();
             drawer.canvas = canvas;
             drawer.lineRenderer = Build.Go("LineRenderer", drawer.transform).AddComponent<HelpSystem.UILineRenderer>();
+            drawer.lineRenderer.gradient = new Gradient();
             Build.Set(shortcuts, "audioClips", new AudioClip[2]);
             Build.Set(shortcuts, "screenshot", Build.Asset<GameEvent>("Screenshot"));
             Build.Set(shortcuts, "mouseLineDrawer", drawer.gameObject);
@@ -68,7 +71,7 @@ namespace Example
             var help = go.AddComponent<HelpSystem.HelpSystem>();
             Build.Text("HelpText", main.transform, "操作説明 / How to play");
             Build.Button("CloseButton", main.transform, help.OnButtonClicked);
-            var start = Build.Button("StartButton", canvas, help.OnButtonClicked);
+            var start = Build.Button("StartButton", canvas, help.OnButtonClicked, "ヘルプ / Help");
             Build.Set(help, "coverPanel", cover);
             Build.Set(help, "mainPanel", main);
             Build.Set(help, "audioClips", new AudioClip[2]);
@@ -85,7 +88,7 @@ namespace Example
             Build.Text("ExitText", main.transform, "ゲームを終了しますか？ / Quit the game?");
             Build.Button("YesButton", main.transform, exit.OnButtonClicked);
             Build.Button("NoButton", main.transform, exit.OnButtonClicked);
-            Build.Button("StartButton", canvas, exit.OnButtonClicked);
+            Build.Button("StartButton", canvas, exit.OnButtonClicked, "終了 / Exit");
             Build.Set(exit, "coverPanel", cover);
             Build.Set(exit, "mainPanel", main);
             Build.Set(exit, "audioClips", new AudioClip[2]);
@@ -101,7 +104,7 @@ namespace Example
             Build.Text("ReturnText", main.transform, "タイトルに戻りますか？ / Return to the title?");
             Build.Button("YesButton", main.transform, ret.OnButtonClicked);
             Build.Button("NoButton", main.transform, ret.OnButtonClicked);
-            var start = Build.Button("StartButton", canvas, ret.OnButtonClicked);
+            var start = Build.Button("StartButton", canvas, ret.OnButtonClicked, "戻る / Return");
             Build.Set(ret, "coverPanel", cover);
             Build.Set(ret, "mainPanel", main);
             Build.Set(ret, "audioClips", new AudioClip[2]);
@@ -127,28 +130,33 @@ namespace Example
             Build.Set(locale, "localeDropdown", dropdown);
             Build.Set(locale, "languageText", Build.Text("LanguageText", panel.transform));
             Build.Set(locale, "languagePanel", panel);
-            Build.Set(locale, "languagePanelShowScenes", new[] { "TitleScene" });
+            var showScenes = new[] { "TitleScene" };
+            Build.Set(locale, "languagePanelShowScenes", showScenes);
+            // LocaleManager follows scene loads only once the title has booted it (after the title's own load), so
+            // until a TitleScene load the panel is set here by the same list, for a start in another scene.
+            UnityAction<Scene, LoadSceneMode> untilTitle = null;
+            untilTitle = (scene, _) =>
+            {
+                panel.SetActive(System.Array.IndexOf(showScenes, scene.name) >= 0);
+                if (scene.name == "TitleScene") SceneManager.sceneLoaded -= untilTitle;
+            };
+            SceneManager.sceneLoaded += untilTitle;
             return go;
         }
 
         private static GameObject Settings()
         {
             var go = Build.Go("SettingManager", null, typeof(AudioSource));
-            var manager = go.AddComponent<SettingManager.SettingManager>();
             var canvas = Build.Canvas("SettingCanvas", go.transform).transform;
             var cover = Build.Panel("CoverPanel", canvas);
             var tab = Build.Panel("TabPanel", canvas);
-            Build.Button("StartButton", canvas, manager.OnButtonClicked);
-            Build.Button("CloseButton", tab.transform, manager.OnButtonClicked);
-            Build.Set(manager, "coverPanel", cover);
-            Build.Set(manager, "tabPanel", tab);
-            Build.Set(manager, "clips", new AudioClip[2]);
 
             var settingMenu = Build.Add<SettingManager.SettingMenu>("SettingMenu", tab.transform);
             var toggles = new List<Toggle>();
             foreach (var name in new[] { "GazeSliderToggle", "ConsoleToggle", "FPSToggle" })
             {
                 var toggle = Build.Add<Toggle>(name, settingMenu.transform);
+                toggle.isOn = true; // as what it shows is at start: sliders, console and counter visible
                 toggle.onValueChanged.AddListener(_ => settingMenu.OnValueChanged(toggle));
                 toggles.Add(toggle);
             }
@@ -160,6 +168,7 @@ namespace Example
             foreach (var name in new[] { "ConsoleToggle", "FPSToggle" })
             {
                 var toggle = Build.Add<Toggle>(name, debugMenu.transform);
+                toggle.isOn = true;
                 toggle.onValueChanged.AddListener(_ => debugMenu.OnValueChanged(toggle));
                 debugToggles.Add(toggle);
             }
@@ -190,6 +199,14 @@ namespace Example
             Build.Set(otherMenu, "messageManager", message);
             Build.Set(otherMenu, "clip", new AudioClip());
             Build.Listen<GameEventListenerWithInt, int>(otherMenu.gameObject, agree, otherMenu.OnAgreed);
+
+            // Added last so that the menus start (and apply the saved toggles) before its Start hides the tab panel.
+            var manager = go.AddComponent<SettingManager.SettingManager>();
+            Build.Button("StartButton", canvas, manager.OnButtonClicked, "設定 / Settings");
+            Build.Button("CloseButton", tab.transform, manager.OnButtonClicked);
+            Build.Set(manager, "coverPanel", cover);
+            Build.Set(manager, "tabPanel", tab);
+            Build.Set(manager, "clips", new AudioClip[2]);
             return go;
         }
 

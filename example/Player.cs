@@ -29,7 +29,6 @@ namespace Example
             Scenes.Register();
             InputSystem.AddDevice<Keyboard>();
             InputSystem.AddDevice<Mouse>();
-            Mouse.current.WarpCursorPosition(new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f));
             Boot.Run();
             UnityEngine.SceneManagement.SceneManager.sceneLoaded += (s, m) => _out.WriteLine($"scene {s.name}");
             Engine.LoadSceneNow(scene);

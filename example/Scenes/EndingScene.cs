@@ -12,9 +12,6 @@ namespace Example
     /// </summary>
     public static class EndingScene
     {
-        private static readonly string[] Characters =
-            { "Ohajiki_Hajiko_SD", "JK_Reiko_SD", "DK_Takuya_SD", "Kidori_Yuji_SD", "Sato_Sasara_SD", "Yurinya-" };
-
         public static void Setup()
         {
             var camera = Scenes.MainCamera();
@@ -58,11 +55,11 @@ namespace Example
             Build.Set(director, "boatController", boat);
             var players = Build.Go("Players", boat.transform);
             var friends = Build.Go("Friends");
-            for (var i = 0; i < Characters.Length; i++)
+            var x = -7.5f;
+            foreach (var character in Build.Asset<Configs>().characterInfos)
             {
-                Build.Go(Characters[i], players.transform);
-                var friend = Build.Add<VRM.VRMLookAtHead>(Characters[i], friends.transform);
-                friend.transform.position = new Vector3(i * 3 - 7.5f, 0, -10);
+                Build.Go(character["name"], players.transform);
+                Build.Add<VRM.VRMLookAtHead>(character["name"], friends.transform).transform.position = new Vector3(x += 3, 0, -10);
             }
             Build.Set(director, "players", players);
             Build.Set(director, "friends", friends);

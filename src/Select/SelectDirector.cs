@@ -145,6 +145,10 @@ namespace Select
 
             decisionButton.interactable = false;
 
+            // The paths were just made for forward turns, so the turns below must go forward even
+            // when the left arrow was used last.
+            _currentScanDirection = 1;
+
             // Each forward turn moves the last index to the front, so N - playerNo turns bring
             // playerNo to slot 0. With 5 characters and playerNo 2, [0,1,2,3,4] becomes
             // [2,3,4,0,1] after 3 turns. playerNo 0 takes a full cycle of 5.

@@ -146,6 +146,8 @@ namespace UnityEngine.InputSystem
         public ButtonControl rightButton { get; } = new();
         public ButtonControl middleButton { get; } = new();
         public Vector2Control scroll { get; } = new();
+        /// <summary>A new mouse's pointer sits at the screen's centre, where the system cursor starts.</summary>
+        public Mouse() => position.value = new Vector2(Screen.width / 2f, Screen.height / 2f);
         public override void MakeCurrent() { current = this; Pointer.current = this; }
 
         /// <summary>Moves the pointer at once, as the system cursor would be moved.</summary>

@@ -6,8 +6,8 @@ namespace Tobii.Gaming
 {
     public static class TobiiAPI
     {
-        /// <summary>How long, in unscaled seconds, a given point counts as recent.</summary>
-        public const float RecentSeconds = 0.5f;
+        /// <summary>How long, in unscaled seconds, a given point counts as recent (100 ms, as ShowNoGazeDetection says).</summary>
+        public const float RecentSeconds = 0.1f;
 
         private static GazePoint _gazePoint;
         private static HeadPose _headPose;

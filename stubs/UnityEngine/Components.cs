@@ -614,13 +614,15 @@ namespace UnityEngine
         public GradientAlphaKey[] alphaKeys = { new(1f, 0f), new(1f, 1f) };
         public GradientMode mode = GradientMode.Blend;
         public void SetKeys(GradientColorKey[] c, GradientAlphaKey[] a) { colorKeys = c; alphaKeys = a; }
+        /// <summary>Blends between the first keys at or after t and the ones before (keys in time order, as Unity keeps them).</summary>
         public Color Evaluate(float t)
         {
             var c = Color.white;
             var n = colorKeys.Length;
             if (n > 0)
             {
-                var i = Upper(n, k => colorKeys[k].time, t);
+                var i = 0;
+                while (i < n && t > colorKeys[i].time) i++;
                 c = i == 0 ? colorKeys[0].color : i == n ? colorKeys[n - 1].color
                     : mode == GradientMode.Fixed ? colorKeys[i].color
                     : Color.LerpUnclamped(colorKeys[i - 1].color, colorKeys[i].color, Frac(colorKeys[i - 1].time, colorKeys[i].time, t));
@@ -628,20 +630,13 @@ namespace UnityEngine
             n = alphaKeys.Length;
             if (n > 0)
             {
-                var i = Upper(n, k => alphaKeys[k].time, t);
+                var i = 0;
+                while (i < n && t > alphaKeys[i].time) i++;
                 c.a = i == 0 ? alphaKeys[0].alpha : i == n ? alphaKeys[n - 1].alpha
                     : mode == GradientMode.Fixed ? alphaKeys[i].alpha
                     : Mathf.LerpUnclamped(alphaKeys[i - 1].alpha, alphaKeys[i].alpha, Frac(alphaKeys[i - 1].time, alphaKeys[i].time, t));
             }
             return c;
-        }
-
-        /// <summary>Index of the first key at or after t (keys are in time order, as Unity keeps them).</summary>
-        private static int Upper(int n, Func<int, float> time, float t)
-        {
-            if (t <= time(0)) return 0;
-            for (var i = 1; i < n; i++) if (t <= time(i)) return i;
-            return n;
         }
 
         private static float Frac(float a, float b, float t) => b - a <= 0 ? 1f : (t - a) / (b - a);

@@ -65,9 +65,10 @@ namespace Game.Tests
             Assert.Contains("BGM Play Time = -4", Output.ToString());
             Assert.Equal(-40, Y(Rows[^1]), 0.01f);
             Assert.True(Find<Transform>("Stractures").gameObject.activeSelf);
-            Do("wait 4.9");
+            // 5 s after the roll, then the 1 s fade.
+            Do("wait 5.8");
             Assert.Equal("EndingScene", Scene);
-            Do("wait 1.2");
+            Do("wait 0.3");
             Assert.Equal("ResultScene", Scene);
         }
 
@@ -111,9 +112,9 @@ namespace Game.Tests
             Do("wait 15");
             Assert.True((Find<Transform>("Boat").position - Vector3.zero).magnitude < 0.1f);
             Assert.Equal(30, X("Main Camera"), 0.01f);
-            Do("wait 4.8");
+            Do("wait 5.8");
             Assert.Equal("EndingScene", Scene);
-            Do("wait 1.2");
+            Do("wait 0.2");
             Assert.Equal("ResultScene", Scene);
         }
 

@@ -108,7 +108,8 @@ namespace Game.Tests
                 for (var i = 0; i < 12; i++)
                 {
                     // Scores rise with the id, but the newest (id 12) has 1500: the eleventh row of twelve.
-                    var json = $"{{\"name\":\"P{i}\",\"score\":{(i < 11 ? 1000 * (i + 1) : 1500)},\"cognomen_no\":{i % 10},\"player_no\":{i % 6},\"difficulty_no\":{i % 3}}}";
+                    var json = $"{{\"name\":\"P{i}\",\"score\":{(i < 11 ? 1000 * (i + 1) : 1500)},"
+                        + $"\"cognomen_no\":{i % 10},\"player_no\":{i % 6},\"difficulty_no\":{i % 3}}}";
                     http.PostAsync(url, new StringContent(json, Encoding.UTF8, "application/json")).GetAwaiter().GetResult().EnsureSuccessStatusCode();
                 }
             Start();
