@@ -25,6 +25,7 @@ namespace Example
             var locales = Build.Add<Game.Locales>("Locales");
             Set(d, "configs", configs, "sceneLoader", Scenes.SceneLoader(), "musicInfo", ResultScene.MusicInfo(canvas), "locales", locales);
             Build.Screenshots(d.gameObject, d.OnScreenshoted);
+            // The ground ray hits nothing here: a collision with this Stage-tagged ground lets the player run and jump.
             Build.Go("Ground").tag = "Stage";
             var prefabs = Build.Go("Prefabs");
             prefabs.SetActive(false);

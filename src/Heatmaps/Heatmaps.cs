@@ -37,7 +37,7 @@ namespace Heatmaps
         /// </summary>
         public void Init()
         {
-            System.Array.Clear(_heat);
+            System.Array.Clear(_heat, 0, _heat.Length);
             Apply(1f);
             heatmapImage.gameObject.SetActive(false);
         }
@@ -55,7 +55,7 @@ namespace Heatmaps
         {
             if (isClear)
             {
-                System.Array.Clear(_heat);
+                System.Array.Clear(_heat, 0, _heat.Length);
             }
             foreach (var coord in coords)
             {

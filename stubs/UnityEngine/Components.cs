@@ -328,10 +328,8 @@ namespace UnityEngine
         /// <summary>Both objects get OnCollisionEnter, each with a Collision describing the other.</summary>
         public static void Collide(GameObject a, GameObject b)
         {
-            var ca = new Collision(a, b);
-            var cb = new Collision(b, a);
-            Engine.SendMessage(a, "OnCollisionEnter", ca, SendMessageOptions.DontRequireReceiver);
-            Engine.SendMessage(b, "OnCollisionEnter", cb, SendMessageOptions.DontRequireReceiver);
+            Engine.SendMessage(a, "OnCollisionEnter", new Collision(a, b), SendMessageOptions.DontRequireReceiver);
+            Engine.SendMessage(b, "OnCollisionEnter", new Collision(b, a), SendMessageOptions.DontRequireReceiver);
         }
 
         /// <summary>Trigger contact: both get OnTriggerEnter, then OnTriggerStay, each with the other's collider.</summary>

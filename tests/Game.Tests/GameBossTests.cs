@@ -110,6 +110,8 @@ namespace Game.Tests
 
             Do("collide Itounus Step", "wait 1.1", "send Itounus OnShoted");
             Assert.Equal("Itounus", itounus.tag);
+            var bullet = GameObject.Find("Bullet(Clone)").GetComponent<Rigidbody>();
+            Assert.True(Vector3.Dot(bullet.linearVelocity, Player.transform.position - bullet.position) > 0f);
             Do($"collide {P} Bullet(Clone)", "wait 0.3");
             Assert.Equal("96%", Text("LevelText"));
 

@@ -36,14 +36,16 @@ namespace Game.Tests
 
         protected void TakeSword() => Do($"collide {P} Prop_03_GreatSword", $"send {P} OnEquipePicked");
 
-        /// <summary>Sword hits on target, one a frame.</summary>
+        /// <summary>Sword hits on target during one swing (the blade's hit box is on only then), one a frame.</summary>
         protected static void Hit(Component target, int times = 1)
         {
+            Player.SetAttack(1);
             for (var i = 0; i < times && target; i++)
             {
                 Physics.Touch(Blade, target.gameObject);
                 Engine.Frame();
             }
+            Player.SetAttack(0);
         }
 
         /// <summary>The scene's T components, inactive ones included, prefabs excluded.</summary>
@@ -231,6 +233,11 @@ namespace Game.Tests
             Do("click EndButton", "wait 2.5");
             Assert.Equal("ResultScene", Scene);
             Assert.Equal(1, datas.stageNo);
+            // The next GameScene gets this datas handed over, and with it stage 1.
+            Engine.LoadSceneNow("GameScene");
+            Engine.Frame();
+            Assert.Same(datas, Datas);
+            Assert.Equal(1, Director.stageNo);
         }
 
         [Fact]
