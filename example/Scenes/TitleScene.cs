@@ -50,22 +50,8 @@ namespace Example
             Build.Button("DecisionButton", panelGo.transform, panel.OnButtonClicked, "決定 / OK");
             var close = Build.Button("CloseButton", panelGo.transform, manager.OnButtonClicked, "閉じる / Close");
 
-            var message = Build.Go("MessageManager", canvas, typeof(AudioSource)).AddComponent<NameInputManager.MessageManager>();
-            var messageCover = Build.Panel("CoverPanel", message.transform);
-            var messagePanel = Build.Go("MessagePanel", message.transform);
-            ((RectTransform)messagePanel.transform).sizeDelta = new Vector2(800, 400);
-            var okPanel = Build.Go("OKPanel", messagePanel.transform);
-            Build.Button("OKButton", okPanel.transform, message.OnButtonClicked);
-            var yesNoPanel = Build.Go("YesNoPanel", messagePanel.transform);
-            Build.Button("YesButton", yesNoPanel.transform, message.OnButtonClicked);
-            Build.Button("NoButton", yesNoPanel.transform, message.OnButtonClicked);
-            Build.Set(message, "coverPanel", messageCover);
-            Build.Set(message, "messagePanel", messagePanel);
-            Build.Set(message, "audioClips", new AudioClip[2]);
-            Build.Set(message, "messageText", Build.Text("MessageText", messagePanel.transform));
-            Build.Set(message, "typePanels", new[] { okPanel, yesNoPanel });
             var agree = Build.Asset<GameEvent>("NameAgree");
-            Build.Set(message, "agree", agree);
+            var message = Build.MessageBox<NameInputManager.MessageManager>(canvas, agree);
             Build.Listen(go, agree, manager.OnAgreed);
 
             Build.Set(manager, "coverPanel", cover);
