@@ -78,7 +78,7 @@ namespace Example
         private static void MusicInfoDemo()
         {
             Scenes.MainCamera();
-            var info = ResultScene.MusicInfo(Build.Canvas("Canvas").transform);
+            var info = Scenes.MusicInfo(Build.Canvas("Canvas").transform);
             Build.Set(Build.Add<MusicInfo.DemoDirector>("DemoDirector"), "musicInfo", info);
         }
 

@@ -23,7 +23,7 @@ namespace Example
             var d = Build.Add<GameDirector>("GameDirector");
             var configs = Build.Asset<Configs>();
             var locales = Build.Add<Game.Locales>("Locales");
-            Set(d, "configs", configs, "sceneLoader", Scenes.SceneLoader(), "musicInfo", ResultScene.MusicInfo(canvas), "locales", locales);
+            Set(d, "configs", configs, "sceneLoader", Scenes.SceneLoader(), "musicInfo", Scenes.MusicInfo(canvas), "locales", locales);
             Build.Screenshots(d.gameObject, d.OnScreenshoted);
             // The ground ray hits nothing here: a collision with this Stage-tagged ground lets the player run and jump.
             Build.Go("Ground").tag = "Stage";

@@ -18,7 +18,7 @@ namespace Example
             Build.Set(director, "configs", Build.Asset<Configs>());
             Build.Set(director, "scores", Build.Asset<Scores>());
             Build.Set(director, "sceneLoader", Scenes.SceneLoader());
-            Build.Set(director, "musicInfo", ResultScene.MusicInfo(canvas));
+            Build.Set(director, "musicInfo", Scenes.MusicInfo(canvas));
             Build.Set(director, "loadingIndicator", EntryScene.LoadingIndicator(canvas));
             Build.Set(director, "networkErrorText", Build.Text("NetworkErrorText", canvas));
             Build.Set(director, "rankingListView", ListView(canvas));

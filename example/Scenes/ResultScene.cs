@@ -18,7 +18,7 @@ namespace Example
             Build.Set(director, "configs", configs);
             Build.Set(director, "scores", Build.Asset<Scores>());
             Build.Set(director, "sceneLoader", Scenes.SceneLoader());
-            Build.Set(director, "musicInfo", MusicInfo(canvas));
+            Build.Set(director, "musicInfo", Scenes.MusicInfo(canvas));
             Build.Screenshots(director.gameObject, director.OnScreenshoted);
             var locales = Build.Add<Result.Locales>("Locales");
             Build.Set(director, "locales", locales);
@@ -37,17 +37,6 @@ namespace Example
             foreach (var info in configs.characterInfos) Build.Go(info["name"], players.transform, typeof(Result.PlayerController));
             Build.Set(director, "players", players);
             Build.Button("OKButton", canvas, director.OnButtonClicked, "OK");
-        }
-
-        /// <summary>The music info: title and composer on a panel that fades in and out.</summary>
-        public static MusicInfo.MusicInfo MusicInfo(Transform canvas)
-        {
-            var info = Build.Add<MusicInfo.MusicInfo>("MusicInfo", canvas);
-            var panel = Build.Panel("MainPanel", info.transform).AddComponent<Panels.Panel>();
-            Build.Set(info, "mainPanel", panel);
-            Build.Set(info, "titleText", Build.Text("MusicTitleText", panel.transform));
-            Build.Set(info, "artistText", Build.Text("ArtistText", panel.transform));
-            return info;
         }
     }
 }

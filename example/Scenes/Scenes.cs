@@ -29,6 +29,17 @@ namespace Example
             return camera;
         }
 
+        /// <summary>The music info: title and composer on a panel that fades in and out.</summary>
+        public static MusicInfo.MusicInfo MusicInfo(Transform canvas)
+        {
+            var info = Build.Add<MusicInfo.MusicInfo>("MusicInfo", canvas);
+            var panel = Build.Panel("MainPanel", info.transform).AddComponent<Panels.Panel>();
+            Build.Set(info, "mainPanel", panel);
+            Build.Set(info, "titleText", Build.Text("MusicTitleText", panel.transform));
+            Build.Set(info, "artistText", Build.Text("MusicArtistText", panel.transform));
+            return info;
+        }
+
         /// <summary>A SceneLoader that also answers ReturnSystem's returnTo event.</summary>
         public static SceneLoader SceneLoader()
         {

@@ -40,12 +40,7 @@ namespace Example
             Build.Set(director, "decisionButton", decision);
             Build.Set(director, "cancelButton", cancel);
 
-            var musicInfo = Build.Add<MusicInfo.MusicInfo>("MusicInfo", canvas);
-            var panel = Build.Panel("MainPanel", musicInfo.transform);
-            Build.Set(musicInfo, "mainPanel", panel.AddComponent<Panels.Panel>());
-            Build.Set(musicInfo, "titleText", Build.Text("MusicTitleText", panel.transform));
-            Build.Set(musicInfo, "artistText", Build.Text("MusicArtistText", panel.transform));
-            Build.Set(director, "musicInfo", musicInfo);
+            Build.Set(director, "musicInfo", Scenes.MusicInfo(canvas));
 
             var locales = Build.Add<Select.Locales>("Locales", canvas);
             Build.Set(locales, "configs", configs);

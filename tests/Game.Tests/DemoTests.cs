@@ -57,7 +57,7 @@ namespace Game.Tests
         {
             Start("MusicInfoDemo");
             Assert.Equal("いつか見上げてた遠い空", Text("MusicTitleText"));
-            Assert.Equal("作詞・作曲：やまだ たろう", Text("ArtistText"));
+            Assert.Equal("作詞・作曲：やまだ たろう", Text("MusicArtistText"));
             Do("wait 5.6");
             Assert.Null(Text("MusicTitleText"));
         }
