@@ -743,7 +743,7 @@ namespace UnityEngine
             new() { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
     }
 
-    /// <summary>Plays nothing; keeps the clip, volume and what was last started so scripts and tests can read it.</summary>
+    /// <summary>Plays nothing; keeps the clip, volume and whether it was started, so scripts can read them.</summary>
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
@@ -755,14 +755,12 @@ namespace UnityEngine
         public float spatialBlend;
         public float time { get; set; }
         private float _startedAt = -1f;
-        public AudioClip lastOneShot { get; private set; }
-        public int oneShotCount { get; private set; }
         public bool isPlaying =>
             _startedAt >= 0f && clip != null && (loop || Time.unscaledTime - _startedAt < clip.length);
         public void Play() { _startedAt = Time.unscaledTime; time = 0f; }
         public void Play(ulong delay) => Play();
         public void PlayDelayed(float delay) => Play();
-        public void PlayOneShot(AudioClip c) { lastOneShot = c; oneShotCount++; }
+        public void PlayOneShot(AudioClip c) { }
         public void PlayOneShot(AudioClip c, float volumeScale) => PlayOneShot(c);
         public void Stop() => _startedAt = -1f;
         public void Pause() => _startedAt = -1f;

@@ -61,7 +61,6 @@ namespace UnityEngine
             if (!_sceneSetups.ContainsKey(name)) _sceneOrder.Add(name);
             _sceneSetups[name] = setup;
         }
-        public static bool HasScene(string name) => _sceneSetups.ContainsKey(name);
         internal static int SceneIndex(string name) => _sceneOrder.IndexOf(name);
 
         // ---------------------------------------------------------------- logging
@@ -640,7 +639,6 @@ namespace UnityEngine
             [typeof(Collider)] = typeof(BoxCollider),
             [typeof(Renderer)] = typeof(MeshRenderer),
         };
-        public static readonly Dictionary<Type, Type> ExtraConcreteTypes = new();
 
         internal static bool IsSerialized(FieldInfo f) =>
             !f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized
@@ -671,7 +669,7 @@ namespace UnityEngine
                         var ft = f.FieldType;
                         if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
                         if (ft != typeof(GameObject) && ft.Assembly != StubAssembly) continue;
-                        if (ft.IsAbstract && !ConcreteFor.ContainsKey(ft) && !ExtraConcreteTypes.ContainsKey(ft)) continue;
+                        if (ft.IsAbstract && !ConcreteFor.ContainsKey(ft)) continue;
                         var child = new GameObject(char.ToUpperInvariant(f.Name[0]) + f.Name.Substring(1));
                         child._scene = g._scene;
                         if (g.transform is RectTransform || ft == typeof(RectTransform)) child.AddComponent<RectTransform>();
@@ -680,7 +678,7 @@ namespace UnityEngine
                         if (ft == typeof(Transform) || ft == typeof(RectTransform)) value = child.transform;
                         else if (ft != typeof(GameObject))
                         {
-                            var concrete = ConcreteFor.TryGetValue(ft, out var ct) ? ct : ExtraConcreteTypes.TryGetValue(ft, out var et) ? et : ft;
+                            var concrete = ConcreteFor.TryGetValue(ft, out var ct) ? ct : ft;
                             value = child.GetComponent(concrete) ?? child.AddComponent(concrete);
                         }
                         f.SetValue(c, value);
