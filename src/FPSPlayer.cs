@@ -66,7 +66,7 @@ public class FPSPlayer : MonoBehaviour
 					hits[i].collider.SendMessageUpwards("JustBreak", SendMessageOptions.DontRequireReceiver);
 					if (ParticleShoot != null) 
 					{
-						
+						Instantiate(ParticleShoot, hits[i].point, Quaternion.identity);
 					}
 				}
 			}

@@ -121,7 +121,7 @@ namespace Example
             ((RectTransform)go.transform).sizeDelta = new Vector2(600f, 800f);
             var viewport = Stretch(Build.Go("Viewport", go.transform));
             var content = Stretch(Build.Go("Content", viewport));
-            (content.anchorMin, content.pivot) = (new Vector2(0f, 1f), new Vector2(0.5f, 1f));
+            (content.anchorMin, content.pivot, content.anchoredPosition) = (new Vector2(0f, 1f), new Vector2(0.5f, 1f), Vector2.zero);
             var scroll = go.GetComponent<ScrollRect>();
             (scroll.viewport, scroll.content) = (viewport, content);
             Build.Set(view, "viewport", viewport);

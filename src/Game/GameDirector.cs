@@ -764,10 +764,10 @@ namespace Game {
                             && datas.killCounts["Golem"] == 0) {
                             var hides = Functions.GetChildren(items.transform);
                             var isInstanced = false;
-                            // At most one Golem is made per kill, and only while some child of
-                            // items is still active.
+                            // At most one Golem is made per kill, and only while the bomb a ghost
+                            // dropped still lies active under items.
                             foreach (var hide in hides) {
-                                if (hide.gameObject.activeSelf && !isInstanced) {
+                                if (hide.gameObject.activeSelf && hide.name == "Bomb" && !isInstanced) {
                                     MakeBoss();
                                     isInstanced = true;
                                 }

@@ -87,13 +87,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RecyclerViewListsItemsAndAClickScrollsToItem100()
+        public void RecyclerViewListsItemsFromItem0AndAClickScrollsToItem100()
         {
             Start("RecyclerViewExample");
             var texts = Screen().Where(l => l.Contains("pos: ") && !l.Contains("Watch")).ToArray();
             Assert.Equal(204, texts.Length);
             Assert.Equal("SpecialText: pos: 11", texts[11].Trim());
             Assert.Equal("ItemText: pos: 203", texts[203].Trim());
+            Assert.Equal("first shown: pos: 0", Text("Watch"));
 
             Do("click Item(Clone)", "wait 0.6");
             Assert.Equal("first shown: pos: 100", Text("Watch"));

@@ -64,11 +64,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void StageFourQuotasRaiseTheGolemTheSwordDownsItAndTheBombBlowsItUp()
+        public void StageFourQuotasRaiseTheGolemOnceTheBombLiesTheSwordDownsItAndTheBombBlowsItUp()
         {
             StartAt(4);
             Play();
+            // Stage 3 leaves the pan under Items; the sword taken after it throws the pan back there, active.
+            Find<Transform>("FryingPanSet").SetParent(GameObject.Find("Items").transform);
+            Do($"collide {P} FryingPanSet", $"send {P} OnEquipePicked");
             TakeSword();
+            Assert.True(GameObject.Find("Items/FryingPanSet"));
             Hit(Find<HeadstoneController>("Ruins/Headstone"), 5);
             var golem = Find<GolemController>("Golem");
             for (var i = 0; i < 250 && golem.mode == GolemController.Modes.Wait; i++)
@@ -92,6 +96,9 @@ namespace Game.Tests
             Assert.NotNull(GameObject.Find("Bosses/Fleck 0"));
             Do("wait 8.5");
             Assert.Equal("ステージクリア", Text("GameInfoText"));
+            Do("wait 8");
+            Assert.Equal(5, Director.stageNo);
+            Assert.True(GameObject.Find("SeaWater"));
         }
 
         [Fact]
