@@ -48,11 +48,4 @@ public static class ES3
     public static bool FileExists(string filePath) => File.Exists(PathOf(filePath));
 
     public static void DeleteFile(string filePath) => File.Delete(PathOf(filePath));
-
-    public static void DeleteKey(string key, string filePath)
-    {
-        if (!FileExists(filePath)) return;
-        var data = Read(filePath);
-        if (data.Remove(key)) Write(filePath, data);
-    }
 }

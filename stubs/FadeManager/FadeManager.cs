@@ -7,9 +7,6 @@ using UnityEngine.SceneManagement;
 public class FadeManager : MonoBehaviour
 {
     private static FadeManager _instance;
-
-    [Header("Parameter")]
-    public Color fadeColor = Color.black;
     /// <summary>How far the screen is covered by fadeColor: 0 clear, 1 covered.</summary>
     public float fadeAlpha;
 

@@ -80,8 +80,6 @@ namespace UnityEngine.InputSystem
 
     public class Vector2Control : InputControl<Vector2>
     {
-        public InputControl<float> x => new() { value = value.x };
-        public InputControl<float> y => new() { value = value.y };
     }
 
     public class Keyboard : InputDevice
@@ -101,22 +99,7 @@ namespace UnityEngine.InputSystem
         }
         public KeyControl spaceKey => this[Key.Space];
         public KeyControl enterKey => this[Key.Enter];
-        public KeyControl escapeKey => this[Key.Escape];
         public KeyControl vKey => this[Key.V];
-        public ButtonControl anyKey
-        {
-            get
-            {
-                var b = new ButtonControl();
-                foreach (var k in _keys.Values)
-                {
-                    if (k.pressed) b.pressed = true;
-                    if (k.wasPressedThisFrame) b.pressFrame = Time.frameCount;
-                    if (k.wasReleasedThisFrame) b.releaseFrame = Time.frameCount;
-                }
-                return b;
-            }
-        }
 
         /// <summary>Pressed and released in the next frame: wasReleasedThisFrame is true for that one frame.</summary>
         public void Press(Key key) => InputSystem.Pending.Add(() =>
@@ -135,7 +118,6 @@ namespace UnityEngine.InputSystem
         public static Pointer current { get; internal set; }
         public Vector2Control position { get; } = new();
         public Vector2Control delta { get; } = new();
-        public ButtonControl press { get; } = new();
         public override void MakeCurrent() => current = this;
     }
 
@@ -144,8 +126,6 @@ namespace UnityEngine.InputSystem
         public static new Mouse current { get; internal set; }
         public ButtonControl leftButton { get; } = new();
         public ButtonControl rightButton { get; } = new();
-        public ButtonControl middleButton { get; } = new();
-        public Vector2Control scroll { get; } = new();
         /// <summary>A new mouse's pointer sits at the screen's centre, where the system cursor starts.</summary>
         public Mouse() => position.value = new Vector2(Screen.width / 2f, Screen.height / 2f);
         public override void MakeCurrent() { current = this; Pointer.current = this; }
@@ -156,15 +136,6 @@ namespace UnityEngine.InputSystem
             delta.value += p - position.value;
             position.value = p;
         }
-
-        /// <summary>Left button down and up in the next frame (a click).</summary>
-        public void Click() => InputSystem.Pending.Add(() =>
-        {
-            leftButton.Set(true);
-            press.Set(true);
-            leftButton.Set(false);
-            press.Set(false);
-        });
 
         private Vector2 _frameDelta;
         internal Vector2 FrameDelta => _frameDelta;

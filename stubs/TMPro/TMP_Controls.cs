@@ -23,8 +23,6 @@ namespace TMPro
         [SerializeField] private List<OptionData> m_Options = new();
         [SerializeField] private int m_Value;
         [SerializeField] private DropdownEvent m_OnValueChanged = new();
-
-        public TMP_Text captionText { get => m_CaptionText; set => m_CaptionText = value; }
         public List<OptionData> options { get => m_Options; set => m_Options = value; }
         public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
@@ -33,7 +31,6 @@ namespace TMPro
         /// caption; onValueChanged is then raised.
         /// </summary>
         public int value { get => m_Value; set => Set(value, true); }
-        public void SetValueWithoutNotify(int input) => Set(input, false);
         private void Set(int v, bool notify)
         {
             if (v == m_Value || m_Options.Count == 0) return;
@@ -61,8 +58,6 @@ namespace TMPro
         [SerializeField] private OnChangeEvent m_OnValueChanged = new();
         [SerializeField] private SubmitEvent m_OnEndEdit = new();
         [SerializeField] private SubmitEvent m_OnSubmit = new();
-
-        public TMP_Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
         public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }

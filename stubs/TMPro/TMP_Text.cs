@@ -33,8 +33,6 @@ namespace TMPro
         public float fontSize { get => m_fontSize; set { m_fontSize = value; SetVerticesDirty(); } }
         public TMP_FontAsset font { get => m_fontAsset; set { m_fontAsset = value; SetVerticesDirty(); } }
 
-        public void SetText(string sourceText) => text = sourceText;
-
         /// <summary>
         /// Character and line counts of the text as shown: tags removed, &lt;br&gt; and sprites one character each.
         /// </summary>

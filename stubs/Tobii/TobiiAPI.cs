@@ -31,7 +31,6 @@ namespace Tobii.Gaming
     public struct GazePoint
     {
         public Vector2 Screen { get; internal set; }
-        public Vector2 Viewport => new(Screen.x / UnityEngine.Screen.width, Screen.y / UnityEngine.Screen.height);
         /// <summary>When the point was given (unscaled seconds).</summary>
         public float Timestamp { get; internal set; }
         public bool IsValid { get; internal set; }

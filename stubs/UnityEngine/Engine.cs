@@ -36,7 +36,6 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by script methods; Unity logs them and goes on, and so does this loop.</summary>
         public static readonly List<Exception> Errors = new();
         public static bool QuitRequested { get; internal set; }
-        public static IReadOnlyList<string> Scenes => _sceneOrder;
 
         /// <summary>Drops every object, timer and scene state, as a fresh player would start.</summary>
         public static void Reset()
@@ -90,7 +89,6 @@ namespace UnityEngine
 
         internal static void AddRoot(GameObject go) { if (!_roots.Contains(go)) _roots.Add(go); }
         internal static void RemoveRoot(GameObject go) => _roots.Remove(go);
-        internal static int RootIndex(GameObject go) => _roots.Where(r => r._scene == go._scene).ToList().IndexOf(go);
         internal static void SetRootIndex(GameObject go, int index)
         {
             _roots.Remove(go);
@@ -423,11 +421,6 @@ namespace UnityEngine
         }
 
         internal static void StopCoroutine(MonoBehaviour owner, Coroutine c) { if (c != null) { c.done = true; _coroutines.Remove(c); } }
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator e) =>
-            _coroutines.RemoveAll(c => c.owner == owner && c.routine == e && Stop(c));
-        internal static void StopCoroutine(MonoBehaviour owner, string name) =>
-            _coroutines.RemoveAll(c => c.owner == owner && c.methodName == name && Stop(c));
-        internal static void StopAllCoroutines(MonoBehaviour owner) => _coroutines.RemoveAll(c => c.owner == owner && Stop(c));
 
         private sealed class Wait
         {
@@ -499,10 +492,6 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat) =>
             _invokes.Add(new InvokeTimer { owner = owner, method = method, at = Time.time + Math.Max(0, time), repeat = repeat });
-        internal static void CancelInvoke(MonoBehaviour owner, string method) =>
-            _invokes.RemoveAll(x => x.owner == owner && (method == null || x.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            _invokes.Any(x => x.owner == owner && (method == null || x.method == method));
 
         private static void RunInvokes()
         {
@@ -833,5 +822,5 @@ namespace UnityEngine
         private static readonly object Skip = new();
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning, Log, Exception }
 }

@@ -32,7 +32,6 @@ namespace UnityEngine
                     return 0f;
             }
         }
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 
         private static ButtonControl Control(KeyCode code)
         {
@@ -58,10 +57,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => Control(key)?.isPressed ?? false;
         public static bool GetKeyDown(KeyCode key) => Control(key)?.wasPressedThisFrame ?? false;
-        public static bool GetKeyUp(KeyCode key) => Control(key)?.wasReleasedThisFrame ?? false;
-        public static bool GetMouseButton(int b) => GetKey(KeyCode.Mouse0 + b);
-        public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
-        public static bool GetMouseButtonUp(int b) => GetKeyUp(KeyCode.Mouse0 + b);
 
         /// <summary>Fire1 is the left mouse button or left Ctrl, as in Unity's default input settings.</summary>
         public static bool GetButtonDown(string buttonName) => buttonName switch
@@ -70,13 +65,5 @@ namespace UnityEngine
             "Jump" => GetKeyDown(KeyCode.Space),
             _ => false
         };
-        public static bool GetButton(string buttonName) => buttonName switch
-        {
-            "Fire1" => GetKey(KeyCode.Mouse0) || GetKey(KeyCode.LeftControl),
-            "Jump" => GetKey(KeyCode.Space),
-            _ => false
-        };
-        public static Vector3 mousePosition => Mouse.current == null ? Vector3.zero : (Vector3)Mouse.current.position.ReadValue();
-        public static bool anyKey => Keyboard.current?.anyKey.isPressed ?? false;
     }
 }

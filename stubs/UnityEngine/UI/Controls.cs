@@ -43,7 +43,6 @@ namespace UnityEngine.UI
 
         /// <summary>Setting a new value raises onValueChanged.</summary>
         public bool isOn { get => m_IsOn; set => Set(value, true); }
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
         private void Set(bool value, bool notify)
         {
             if (m_IsOn == value) return;
@@ -59,9 +58,6 @@ namespace UnityEngine.UI
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private float m_Value;
         public SliderEvent onValueChanged = new();
-
-        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); } }
-        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
         /// <summary>Clamped to min..max; a change raises onValueChanged.</summary>
         public float value { get => m_Value; set => Set(value); }
         private void Set(float v)
@@ -151,8 +147,6 @@ namespace UnityEngine.UI
             content.localPosition = local;
             var v = velocity; v[axis] = 0; velocity = v;
         }
-
-        public void StopMovement() => velocity = Vector2.zero;
 
         /// <summary>As Unity's layout pass on enabling: the current state is taken as the last one, with no event.</summary>
         protected virtual void OnEnable() => _hasPrev = false;

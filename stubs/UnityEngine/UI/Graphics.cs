@@ -53,17 +53,12 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_RaycastTarget = true;
-        [SerializeField] protected Material m_Material;
         private static Material _defaultMaterial;
-        private static Material defaultMaterial => _defaultMaterial ??= new Material((Shader)null) { name = "Default UI Material" };
 
         public virtual Color color { get => m_Color; set { m_Color = value; SetVerticesDirty(); } }
-        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public RectTransform rectTransform => transform as RectTransform;
         public Canvas canvas => GetComponentInParent<Canvas>();
         public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
-        public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set => m_Material = value; }
 
         /// <summary>Only the mesh is built here, so this equals SetVerticesDirty.</summary>
         public virtual void SetAllDirty() => SetVerticesDirty();
