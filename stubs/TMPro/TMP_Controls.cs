@@ -14,12 +14,10 @@ namespace TMPro
         {
             [SerializeField] private string m_Text;
             public string text { get => m_Text; set => m_Text = value; }
-            public OptionData() { }
             public OptionData(string text) { m_Text = text; }
         }
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
 
-        [SerializeField] private TMP_Text m_CaptionText;
         [SerializeField] private List<OptionData> m_Options = new();
         [SerializeField] private int m_Value;
         [SerializeField] private DropdownEvent m_OnValueChanged = new();
@@ -27,24 +25,15 @@ namespace TMPro
         public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         /// <summary>
-        /// As in TextMeshPro: ignored when unchanged or without options, else clamped to the options and shown in the
-        /// caption; onValueChanged is then raised.
+        /// As in TextMeshPro: ignored when unchanged or without options, else clamped to the options; onValueChanged
+        /// is then raised.
         /// </summary>
         public int value { get => m_Value; set => Set(value, true); }
         private void Set(int v, bool notify)
         {
             if (v == m_Value || m_Options.Count == 0) return;
             m_Value = Mathf.Clamp(v, 0, m_Options.Count - 1);
-            RefreshShownValue();
             if (notify) m_OnValueChanged.Invoke(m_Value);
-        }
-
-        private void Start() => RefreshShownValue();
-
-        public void RefreshShownValue()
-        {
-            if (m_CaptionText != null)
-                m_CaptionText.text = m_Options.Count > 0 && m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value].text ?? "" : "";
         }
     }
 
@@ -53,7 +42,6 @@ namespace TMPro
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
 
-        [SerializeField] private TMP_Text m_TextComponent;
         [SerializeField] private string m_Text = "";
         [SerializeField] private OnChangeEvent m_OnValueChanged = new();
         [SerializeField] private SubmitEvent m_OnEndEdit = new();
@@ -61,7 +49,7 @@ namespace TMPro
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
         public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }
-        /// <summary>Setting a different text shows it in textComponent and raises onValueChanged.</summary>
+        /// <summary>Setting a different text raises onValueChanged.</summary>
         public string text
         {
             get => m_Text;
@@ -70,11 +58,8 @@ namespace TMPro
                 value ??= "";
                 if (value == m_Text) return;
                 m_Text = value;
-                UpdateLabel();
                 m_OnValueChanged.Invoke(m_Text);
             }
         }
-
-        private void UpdateLabel() { if (m_TextComponent != null) m_TextComponent.text = m_Text; }
     }
 }

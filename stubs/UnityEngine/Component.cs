@@ -47,11 +47,11 @@ namespace UnityEngine
             var m = Engine.FindMethod(GetType(), methodName);
             if (m == null) { Debug.LogError($"Coroutine '{methodName}' couldn't be started!"); return null; }
             var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-            return Engine.StartCoroutine(this, routine, methodName);
+            return Engine.StartCoroutine(this, routine);
         }
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine);
 
-        public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time, -1f);
+        public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
     }
 
     public class YieldInstruction { }
@@ -60,9 +60,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal bool done;
-        internal Stack<IEnumerator> stack = new();
     }
 
     public sealed class WaitForSeconds : YieldInstruction
@@ -73,40 +71,8 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float _until;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; _until = Time.unscaledTime + time; }
-        public override bool keepWaiting => Time.unscaledTime < _until - 1e-5f;
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitUntil(Func<bool> predicate) => _predicate = predicate;
-        public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) => _predicate = predicate;
-        public override bool keepWaiting => _predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone { get; internal set; }
-        private Action<AsyncOperation> _completed;
-        internal void Complete() { isDone = true; _completed?.Invoke(this); _completed = null; }
     }
 }

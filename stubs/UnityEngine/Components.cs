@@ -334,14 +334,12 @@ FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8    }
         public int depth { get; set; }
         public bool useMipMap { get; set; }
         public int anisoLevel { get; set; }
-        private bool _created;
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             this.width = width; this.height = height; this.depth = depth; this.format = format;
         }
-        public bool Create() { _created = true; return true; }
-        public void Release() { _created = false; }
+        public bool Create() => true;
+        public void Release() { }
     }
 
     public sealed class Sprite : Object
@@ -480,19 +478,6 @@ FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8    }
         }
 
         private static float Frac(float a, float b, float t) => b - a <= 0 ? 1f : (t - a) / (b - a);
-    }
-
-    public struct Keyframe
-    {
-        public float time, value;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
-    }
-
-    [Serializable]
-    public class AnimationCurve
-    {
-        public Keyframe[] keys = Array.Empty<Keyframe>();
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
     }
 
     // ------------------------------------------------------------ particles

@@ -89,13 +89,6 @@ namespace UnityEngine
 
         internal static void AddRoot(GameObject go) { if (!_roots.Contains(go)) _roots.Add(go); }
         internal static void RemoveRoot(GameObject go) => _roots.Remove(go);
-        internal static void SetRootIndex(GameObject go, int index)
-        {
-            _roots.Remove(go);
-            var same = _roots.Where(r => r._scene == go._scene).ToList();
-            if (index >= same.Count) { _roots.Add(go); return; }
-            _roots.Insert(_roots.IndexOf(same[Math.Max(0, index)]), go);
-        }
         internal static void SetSceneRecursive(GameObject go, string scene)
         {
             foreach (var g in Subtree(go, true)) g._scene = scene;
@@ -166,8 +159,7 @@ namespace UnityEngine
         {
             if (go == null || go._destroyed) throw new NullReferenceException("AddComponent on a destroyed GameObject");
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in req.Types)
-                    if (go.GetComponent(rt) == null) AddComponent(go, rt);
+                if (go.GetComponent(req.m_Type0) == null) AddComponent(go, req.m_Type0);
             if (type == typeof(Transform)) return go.transform;
             if (type == typeof(RectTransform))
             {
@@ -405,7 +397,7 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- coroutines and Invoke
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName = null)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (!owner.gameObject.activeInHierarchy)
@@ -413,10 +405,9 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.name}' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
-            co.stack.Push(routine);
+            var co = new Coroutine { owner = owner, routine = routine };
             _coroutines.Add(co);
-            Advance(co, null);
+            Advance(co);
             return co;
         }
 
@@ -432,17 +423,14 @@ namespace UnityEngine
         private static readonly Dictionary<Coroutine, Wait> _waits = new();
 
         /// <summary>Runs a coroutine until its next yield and records what it waits for.</summary>
-        private static void Advance(Coroutine co, string phase)
+        private static void Advance(Coroutine co)
         {
-            while (!co.done && co.stack.Count > 0)
+            bool more;
+            try { more = !co.done && co.routine.MoveNext(); }
+            catch (Exception e) { ReportException(e); more = false; }
+            if (more)
             {
-                var top = co.stack.Peek();
-                bool more;
-                try { more = top.MoveNext(); }
-                catch (Exception e) { ReportException(e); co.done = true; break; }
-                if (!more) { co.stack.Pop(); continue; }
-                var y = top.Current;
-                if (y is IEnumerator nested && y is not CustomYieldInstruction) { co.stack.Push(nested); continue; }
+                var y = co.routine.Current;
                 var w = new Wait { instruction = y, frame = Time.frameCount };
                 switch (y)
                 {
@@ -466,8 +454,6 @@ namespace UnityEngine
             {
                 case null: return w.frame < Time.frameCount;
                 case WaitForSeconds: return Time.time >= w.until - 1e-5f;
-                case Coroutine inner: return inner.done;
-                case CustomYieldInstruction cy: return !cy.keepWaiting;
                 case AsyncOperation op: return op.isDone;
                 default: return w.frame < Time.frameCount;
             }
@@ -479,7 +465,7 @@ namespace UnityEngine
             {
                 if (co.done || co.owner == null || co.owner._destroyed) { _coroutines.Remove(co); continue; }
                 if (!co.owner._gameObject.activeInHierarchy) continue;
-                if (Ready(co, endOfFrame)) Advance(co, null);
+                if (Ready(co, endOfFrame)) Advance(co);
             }
         }
 
@@ -487,11 +473,11 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public string method;
-            public float at, repeat;
+            public float at;
         }
 
-        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat) =>
-            _invokes.Add(new InvokeTimer { owner = owner, method = method, at = Time.time + Math.Max(0, time), repeat = repeat });
+        internal static void Invoke(MonoBehaviour owner, string method, float time) =>
+            _invokes.Add(new InvokeTimer { owner = owner, method = method, at = Time.time + Math.Max(0, time) });
 
         private static void RunInvokes()
         {
@@ -500,7 +486,7 @@ namespace UnityEngine
                 if (!_invokes.Contains(inv)) continue;
                 if (inv.owner._destroyed) { _invokes.Remove(inv); continue; }
                 if (Time.time < inv.at - 1e-5f || !inv.owner._gameObject.activeInHierarchy) continue;
-                if (inv.repeat > 0) inv.at += inv.repeat; else _invokes.Remove(inv);
+                _invokes.Remove(inv);
                 if (!CallWithArg(inv.owner, inv.method, null))
                     Debug.LogError($"Trying to Invoke method: {inv.owner.GetType().Name}.{inv.method} couldn't be called.");
             }

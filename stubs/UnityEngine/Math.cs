@@ -28,13 +28,6 @@ namespace UnityEngine
         public override string ToString() => $"({x:F2}, {y:F2})";
     }
 
-    public struct Vector2Int
-    {
-        public int x, y;
-        public Vector2Int(int x, int y) { this.x = x; this.y = y; }
-        public override string ToString() => $"({x}, {y})";
-    }
-
     public struct Vector3 : IEquatable<Vector3>
     {
         public float x, y, z;

@@ -63,12 +63,6 @@ namespace UnityEngine
         }
     }
 
-    public struct Resolution
-    {
-        public int width, height;
-        public override string ToString() => $"{width} x {height}";
-    }
-
     public static class Screen
     {
         public static int width { get; internal set; } = 1920;

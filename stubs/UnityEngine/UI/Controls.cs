@@ -54,15 +54,13 @@ namespace UnityEngine.UI
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
-        [SerializeField] private float m_MinValue;
-        [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private float m_Value;
         public SliderEvent onValueChanged = new();
-        /// <summary>Clamped to min..max; a change raises onValueChanged.</summary>
+        /// <summary>Clamped to 0..1; a change raises onValueChanged.</summary>
         public float value { get => m_Value; set => Set(value); }
         private void Set(float v)
         {
-            v = Mathf.Clamp(v, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
+            v = Mathf.Clamp01(v);
             if (m_Value == v) return;
             m_Value = v;
             onValueChanged.Invoke(v);

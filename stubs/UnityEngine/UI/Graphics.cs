@@ -53,7 +53,6 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] private Color m_Color = Color.white;
-        private static Material _defaultMaterial;
 
         public virtual Color color { get => m_Color; set { m_Color = value; SetVerticesDirty(); } }
         public RectTransform rectTransform => transform as RectTransform;
