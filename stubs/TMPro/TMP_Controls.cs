@@ -13,7 +13,6 @@ namespace TMPro
         public class OptionData
         {
             [SerializeField] private string m_Text;
-            public string text { get => m_Text; set => m_Text = value; }
             public OptionData(string text) { m_Text = text; }
         }
         [Serializable] public class DropdownEvent : UnityEvent<int> { }

@@ -28,10 +28,10 @@ namespace TMPro
         private TMP_TextInfo _textInfo;
         private string _parsedFrom;
 
-        public virtual string text { get => m_text; set { m_text = value; SetVerticesDirty(); } }
+        public virtual string text { get => m_text; set => m_text = value; }
         public float alpha { get => color.a; set { var c = color; c.a = value; color = c; } }
-        public float fontSize { get => m_fontSize; set { m_fontSize = value; SetVerticesDirty(); } }
-        public TMP_FontAsset font { get => m_fontAsset; set { m_fontAsset = value; SetVerticesDirty(); } }
+        public float fontSize { get => m_fontSize; set => m_fontSize = value; }
+        public TMP_FontAsset font { get => m_fontAsset; set => m_fontAsset = value; }
 
         /// <summary>
         /// Character and line counts of the text as shown: tags removed, &lt;br&gt; and sprites one character each.

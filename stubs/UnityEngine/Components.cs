@@ -40,15 +40,9 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
-        public bool ignoreParentGroups;
     }
 
-    public sealed class CanvasRenderer : Component
-    {
-        private Mesh _mesh;
-        public void SetMesh(Mesh mesh) => _mesh = mesh;
-    }
+    public sealed class CanvasRenderer : Component { }
 
     public sealed class Camera : Behaviour
     {
@@ -111,17 +105,12 @@ namespace UnityEngine
     // ------------------------------------------------------------ physics
 
     public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
-    [Flags]
-    public enum RigidbodyConstraints
-    {
-FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8    }
 
     public sealed class Rigidbody : Component
     {
         public float mass = 1f;
         public bool isKinematic;
         public bool useGravity = true;
-        public RigidbodyConstraints constraints;
         public Vector3 linearVelocity;
         public Vector3 position { get => transform.position; set => transform.position = value; }
 
@@ -150,11 +139,7 @@ FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8    }
             foreach (var rb in Engine.FindObjects<Rigidbody>(false).ToList())
             {
                 if (rb.isKinematic || rb.linearVelocity == Vector3.zero) continue;
-                var v = rb.linearVelocity;
-                if ((rb.constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
-                if ((rb.constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
-                if ((rb.constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
-                rb.transform.position += v * dt;
+                rb.transform.position += rb.linearVelocity * dt;
             }
         }
     }
@@ -247,10 +232,10 @@ FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8    }
 
     // ------------------------------------------------------------ rendering
 
-    public enum TextureFormat { RGBA32 = 4}
-    public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
-    public enum FilterMode { Bilinear}
-    public enum TextureWrapMode { Clamp}
+    public enum TextureFormat { RGBA32 = 4 }
+    public enum RenderTextureFormat { ARGB32 = 0 }
+    public enum FilterMode { Bilinear }
+    public enum TextureWrapMode { Clamp }
 
     public class Texture : Object
     {

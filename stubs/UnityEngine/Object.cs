@@ -44,8 +44,8 @@ namespace UnityEngine
     }
 
     public enum FindObjectsInactive { Include }
-    public enum FindObjectsSortMode { None}
-    [Flags] public enum HideFlags { None = 0}
+    public enum FindObjectsSortMode { None }
+    [Flags] public enum HideFlags { None = 0 }
 
     public class ScriptableObject : Object
     {

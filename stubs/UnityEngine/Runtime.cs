@@ -76,7 +76,7 @@ namespace UnityEngine
         }
     }
 
-    public enum CursorLockMode { None, Locked}
+    public enum CursorLockMode { None, Locked }
 
     public static class Cursor
     {

@@ -5,7 +5,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single}
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {

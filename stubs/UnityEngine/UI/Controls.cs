@@ -10,22 +10,7 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_Interactable = true;
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
 
-        /// <summary>Interactable, and no CanvasGroup above says otherwise (up to one that ignores its parents).</summary>
-        public virtual bool IsInteractable()
-        {
-            if (!m_Interactable) return false;
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var stop = false;
-                foreach (var g in t.GetComponents<CanvasGroup>())
-                {
-                    if (g.enabled && !g.interactable) return false;
-                    stop |= g.ignoreParentGroups;
-                }
-                if (stop) break;
-            }
-            return true;
-        }
+        public virtual bool IsInteractable() => m_Interactable;
     }
 
     public class Button : Selectable
@@ -69,8 +54,7 @@ namespace UnityEngine.UI
 
     /// <summary>
     /// Scroll position from the content's and viewport's rects as Unity computes it; onValueChanged fires in
-    /// LateUpdate when the content moved or either rect changed. Velocity carries on with deceleration and stops
-    /// at the content's edge (no dragging).
+    /// LateUpdate when the content moved or either rect changed (no dragging, no inertia).
     /// </summary>
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour
@@ -80,10 +64,8 @@ namespace UnityEngine.UI
         public RectTransform viewport;
         public bool horizontal = true;
         public bool vertical = true;
-        public float decelerationRate = 0.135f;
         [SerializeField] private ScrollRectEvent m_OnValueChanged = new();
         public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public Vector2 velocity { get; set; }
 
         private Bounds _prevView, _prevContent;
         private Vector2 _prevPosition;
@@ -98,7 +80,6 @@ namespace UnityEngine.UI
         {
             get
             {
-                if (content == null) return default;
                 var corners = new Vector3[4];
                 content.GetWorldCorners(corners);
                 var toView = viewRect.worldToLocalMatrix;
@@ -116,13 +97,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public Vector2 normalizedPosition
-        {
-            get => new(horizontalNormalizedPosition, verticalNormalizedPosition);
-            set { SetNormalizedPosition(value.x, 0); SetNormalizedPosition(value.y, 1); }
-        }
-        public float horizontalNormalizedPosition { get => GetNormalizedPosition(0); set => SetNormalizedPosition(value, 0); }
-        public float verticalNormalizedPosition { get => GetNormalizedPosition(1); set => SetNormalizedPosition(value, 1); }
+        public Vector2 normalizedPosition => new(GetNormalizedPosition(0), GetNormalizedPosition(1));
 
         private float GetNormalizedPosition(int axis)
         {
@@ -132,50 +107,12 @@ namespace UnityEngine.UI
             return (view.min[axis] - c.min[axis]) / (c.size[axis] - view.size[axis]);
         }
 
-        private void SetNormalizedPosition(float value, int axis)
-        {
-            if (content == null) return;
-            Bounds view = ViewBounds, c = ContentBounds;
-            var hidden = c.size[axis] - view.size[axis];
-            var contentMin = view.min[axis] - value * hidden;
-            var local = content.localPosition;
-            var target = local[axis] + contentMin - c.min[axis];
-            if (Mathf.Abs(local[axis] - target) <= 0.01f) return;
-            local[axis] = target;
-            content.localPosition = local;
-            var v = velocity; v[axis] = 0; velocity = v;
-        }
-
         /// <summary>As Unity's layout pass on enabling: the current state is taken as the last one, with no event.</summary>
         protected virtual void OnEnable() => _hasPrev = false;
 
         private void LateUpdate()
         {
             if (content == null) return;
-            if (velocity != Vector2.zero)
-            {
-                var dt = Time.unscaledDeltaTime;
-                var v = velocity;
-                var pos = content.anchoredPosition;
-                for (var axis = 0; axis < 2; axis++)
-                {
-                    if (axis == 0 ? !horizontal : !vertical) { v[axis] = 0; continue; }
-                    v[axis] *= Mathf.Pow(decelerationRate, dt);
-                    if (Mathf.Abs(v[axis]) < 1) v[axis] = 0;
-                    pos[axis] += v[axis] * dt;
-                }
-                content.anchoredPosition = pos;
-                // Where the content has run past the view's edge it is put back (the rest state of Unity's elastic pull).
-                Bounds vb = ViewBounds, cb = ContentBounds;
-                for (var axis = 0; axis < 2; axis++)
-                {
-                    var off = cb.max[axis] < vb.max[axis] ? vb.max[axis] - cb.max[axis] : cb.min[axis] > vb.min[axis] ? vb.min[axis] - cb.min[axis] : 0f;
-                    if (off != 0) { pos[axis] += off; v[axis] = 0; }
-                }
-                velocity = v;
-                content.anchoredPosition = pos;
-            }
-
             Bounds view = ViewBounds, c = ContentBounds;
             var moved = content.anchoredPosition;
             if (!_hasPrev || view.center != _prevView.center || view.size != _prevView.size || c.center != _prevContent.center
