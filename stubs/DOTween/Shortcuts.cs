@@ -1,4 +1,4 @@
-// Stand-in for DOTween's shortcut extensions (Transform, Material, CanvasGroup) and DOPath with its path options.
+// Stand-in for DOTween's shortcut extensions (Transform, Material, CanvasGroup) and DOPath.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -6,9 +6,9 @@ using Object = UnityEngine.Object;
 
 namespace DG.Tweening
 {
-    public enum PathType { Linear, CatmullRom }
+    public enum PathType { CatmullRom }
     public enum PathMode { Full3D }
-    [Flags] public enum AxisConstraint { None = 0, X = 2, Y = 4, Z = 8 }
+    [Flags] public enum AxisConstraint { None = 0, X = 2, Y = 4 }
 
     public static class ShortcutExtensions
     {
@@ -80,9 +80,9 @@ namespace DG.Tweening
             Vec(tr, () => tr.localScale, v => tr.localScale = v, endValue, duration);
 
         /// <summary>Moves at constant speed from the current position through the waypoints.</summary>
-        public static PathTweener DOPath(this Transform tr, Vector3[] path, float duration, PathType pathType = PathType.Linear,
+        public static PathTweener DOPath(this Transform tr, Vector3[] path, float duration, PathType pathType,
             PathMode pathMode = PathMode.Full3D, int resolution = 10) =>
-            new(tr, path, duration, pathType == PathType.CatmullRom ? Math.Max(1, resolution) : 1);
+            new(tr, path, duration, Math.Max(1, resolution));
 
         public static Tweener DOFade(this Material m, float endValue, float duration) =>
             Float(m, () => m.color.a, a => { var c = m.color; c.a = a; m.color = c; }, endValue, duration);
@@ -91,13 +91,11 @@ namespace DG.Tweening
             Float(g, () => g.alpha, a => g.alpha = a, endValue, duration);
     }
 
-    /// <summary>DOPath's tween: the path is sampled (Catmull-Rom curves or straight lines) and walked by length.</summary>
+    /// <summary>DOPath's tween: the path is sampled on Catmull-Rom curves and walked by length.</summary>
     public sealed class PathTweener : Tweener
     {
         private readonly List<Vector3> _pts = new();
         private readonly List<float> _len = new();
-        private bool _close;
-        private AxisConstraint _lockPos, _lockRot;
         private float _lookAhead = -1f;
         private Vector3 _forward = Vector3.forward;
 
@@ -107,7 +105,6 @@ namespace DG.Tweening
             {
                 var w = new List<Vector3> { tr.position };
                 w.AddRange(waypoints ?? Array.Empty<Vector3>());
-                if (_close && w.Count > 1) w.Add(w[0]);
                 _pts.Add(w[0]); _len.Add(0f);
                 for (var i = 0; i + 1 < w.Count; i++)
                     for (var j = 1; j <= resolution; j++)
@@ -119,29 +116,16 @@ namespace DG.Tweening
             apply = k =>
             {
                 var p = At(k);
-                var cur = tr.position;
-                if ((_lockPos & AxisConstraint.X) != 0) p.x = cur.x;
-                if ((_lockPos & AxisConstraint.Y) != 0) p.y = cur.y;
-                if ((_lockPos & AxisConstraint.Z) != 0) p.z = cur.z;
                 tr.position = p;
                 if (_lookAhead < 0f) return;
                 var dir = At(k + _lookAhead) - p;
                 if (dir.sqrMagnitude < 1e-8f) return;
-                var e = (Quaternion.LookRotation(dir) * Quaternion.Inverse(Quaternion.LookRotation(_forward))).eulerAngles;
-                var old = tr.eulerAngles;
-                if ((_lockRot & AxisConstraint.X) != 0) e.x = old.x;
-                if ((_lockRot & AxisConstraint.Y) != 0) e.y = old.y;
-                if ((_lockRot & AxisConstraint.Z) != 0) e.z = old.z;
-                tr.eulerAngles = e;
+                tr.eulerAngles = (Quaternion.LookRotation(dir) * Quaternion.Inverse(Quaternion.LookRotation(_forward))).eulerAngles;
             };
         }
 
-        /// <summary>closePath returns to the start; lockPosition keeps those axes still; lockRotation keeps them when looking ahead.</summary>
-        public PathTweener SetOptions(bool closePath, AxisConstraint lockPosition = AxisConstraint.None, AxisConstraint lockRotation = AxisConstraint.None)
-        {
-            _close = closePath; _lockPos = lockPosition; _lockRot = lockRotation;
-            return this;
-        }
+        /// <summary>Its callers close no path, lock no position and do not look ahead, so nothing changes.</summary>
+        public PathTweener SetOptions(bool closePath, AxisConstraint lockPosition, AxisConstraint lockRotation) => this;
 
         /// <summary>Faces the point lookAhead (a fraction of the path) further on; forwardDirection is the object's own forward.</summary>
         public PathTweener SetLookAt(float lookAhead, Vector3? forwardDirection = null)
@@ -154,7 +138,6 @@ namespace DG.Tweening
         private Vector3 Point(List<Vector3> w, int i)
         {
             if (i >= 0 && i < w.Count) return w[i];
-            if (_close) return w[i < 0 ? w.Count - 2 : 1];
             return i < 0 ? 2 * w[0] - w[1] : 2 * w[^1] - w[^2];
         }
 

@@ -666,15 +666,8 @@ namespace UnityEngine
         internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is ScriptableObject so)
-            {
-                var copy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
-                CopyFields(so, copy, new Dictionary<object, object>(), false);
-                copy.name = so.name + "(Clone)";
-                return copy;
-            }
             var srcGo = original as GameObject ?? (original as Component)?.gameObject;
-            if (srcGo == null) throw new ArgumentException("Instantiate supports GameObjects, components and ScriptableObjects.");
+            if (srcGo == null) throw new ArgumentException("Instantiate supports GameObjects and components.");
             var map = new Dictionary<object, object>();
             var top = CloneTree(srcGo, map);
             top.name = srcGo.name + "(Clone)";

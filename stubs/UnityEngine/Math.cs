@@ -441,29 +441,13 @@ namespace UnityEngine
 {
     public static class ColorUtility
     {
-        private static readonly System.Collections.Generic.Dictionary<string, string> Named = new()
-        {
-            ["red"] = "#FF0000", ["cyan"] = "#00FFFF", ["blue"] = "#0000FF", ["darkblue"] = "#0000A0",
-            ["lightblue"] = "#ADD8E6", ["purple"] = "#800080", ["yellow"] = "#FFFF00", ["lime"] = "#00FF00",
-            ["fuchsia"] = "#FF00FF", ["white"] = "#FFFFFF", ["silver"] = "#C0C0C0", ["grey"] = "#808080",
-            ["black"] = "#000000", ["orange"] = "#FFA500", ["brown"] = "#A52A2A", ["maroon"] = "#800000",
-            ["green"] = "#008000", ["olive"] = "#808000", ["navy"] = "#000080", ["teal"] = "#008080",
-            ["aqua"] = "#00FFFF", ["magenta"] = "#FF00FF",
-        };
-
-        /// <summary>#RGB, #RGBA, #RRGGBB, #RRGGBBAA or a colour name, as Unity parses them.</summary>
+        /// <summary>"#RRGGBB", the form its callers pass; anything else is not parsed.</summary>
         public static bool TryParseHtmlString(string s, out Color color)
         {
             color = new Color(0, 0, 0, 1);
-            if (string.IsNullOrEmpty(s)) return false;
-            if (Named.TryGetValue(s.ToLowerInvariant(), out var hex)) s = hex;
-            if (s[0] != '#') return false;
-            var h = s.Substring(1);
-            if (h.Length is 3 or 4) h = string.Concat(System.Linq.Enumerable.Select(h, c => new string(c, 2)));
-            if (h.Length is not (6 or 8)) return false;
-            if (!uint.TryParse(h, System.Globalization.NumberStyles.HexNumber, null, out var v)) return false;
-            if (h.Length == 6) v = (v << 8) | 0xFF;
-            color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
+            if (s == null || s.Length != 7 || s[0] != '#') return false;
+            if (!uint.TryParse(s.Substring(1), System.Globalization.NumberStyles.HexNumber, null, out var v)) return false;
+            color = new Color32((byte)(v >> 16), (byte)(v >> 8), (byte)v, 255);
             return true;
         }
     }

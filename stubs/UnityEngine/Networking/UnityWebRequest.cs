@@ -44,8 +44,6 @@ namespace UnityEngine.Networking
         public string method { get; set; }
         public UploadHandlerRaw uploadHandler { get; set; }
         public DownloadHandlerBuffer downloadHandler { get; set; }
-        /// <summary>Seconds; 0 waits forever.</summary>
-        public int timeout { get; set; }
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
         public long responseCode { get; private set; }
@@ -66,7 +64,6 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            if (timeout > 0) _cancel.CancelAfter(TimeSpan.FromSeconds(timeout));
             Task.Run(Exchange);
             return new UnityWebRequestAsyncOperation(this);
         }
@@ -94,7 +91,7 @@ namespace UnityEngine.Networking
             catch (OperationCanceledException)
             {
                 result = Result.ConnectionError;
-                error = _cancel.IsCancellationRequested && timeout > 0 ? "Request timeout" : "Request aborted";
+                error = "Request aborted";
             }
             catch (HttpRequestException e) { result = Result.ConnectionError; error = "Cannot connect to destination host: " + e.Message; }
             catch (Exception e) { result = Result.DataProcessingError; error = e.Message; }
