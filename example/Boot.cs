@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ScriptableEvent;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -132,15 +131,9 @@ namespace Example
             Build.Set(locale, "languagePanel", panel);
             var showScenes = new[] { "TitleScene" };
             Build.Set(locale, "languagePanelShowScenes", showScenes);
-            // LocaleManager follows scene loads only once the title has booted it (after the title's own load), so
-            // until a TitleScene load the panel is set here by the same list, for a start in another scene.
-            UnityAction<Scene, LoadSceneMode> untilTitle = null;
-            untilTitle = (scene, _) =>
-            {
-                panel.SetActive(System.Array.IndexOf(showScenes, scene.name) >= 0);
-                if (scene.name == "TitleScene") SceneManager.sceneLoaded -= untilTitle;
-            };
-            SceneManager.sceneLoaded += untilTitle;
+            // LocaleManager follows scene loads only once the title has booted it (after the title's own load), so the
+            // panel is also set here by the same list, for a start in another scene.
+            SceneManager.sceneLoaded += (scene, _) => panel.SetActive(System.Array.IndexOf(showScenes, scene.name) >= 0);
             return go;
         }
 

@@ -3,7 +3,6 @@ using System.Linq;
 using ScriptableEvent;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -15,14 +14,6 @@ namespace Example
     /// </summary>
     public static class Demos
     {
-        private static bool _nameBooted;
-        private static string _userName = "名無しさん";
-
-        static Demos()
-        {
-            Engine.Resetting += () => (_nameBooted, _userName) = (false, "名無しさん");
-        }
-
         public static void Register()
         {
             Engine.RegisterScene("DOCountDownDemo", DOCountDownDemo);
@@ -82,10 +73,7 @@ namespace Example
             Build.Set(Build.Add<MusicInfo.DemoDirector>("DemoDirector"), "musicInfo", info);
         }
 
-        /// <summary>
-        /// The name input; a confirmed name is logged. Return (F2, then Yes) starts the demo again as the game
-        /// starts its title again: booted, with the last confirmed name as the stored one.
-        /// </summary>
+        /// <summary>The name input; a confirmed name is logged.</summary>
         private static void NameInputManagerDemo()
         {
             Scenes.MainCamera();
@@ -94,10 +82,8 @@ namespace Example
             Build.Set(director, "nameInputManager", manager);
             var field = manager.GetComponentInChildren<TMP_InputField>(true);
             Watch(Build.Canvas("Canvas").transform, () => $"name field: \"{field.text}\"");
-            (director.isBooted, director.userName, _nameBooted) = (_nameBooted, _userName, true);
             Build.Listen<GameEventListenerWithString, string>(director.gameObject, Build.Asset<GameEventWithString>("UserNameChange"),
-                name => { _userName = name; director.OnUserNameChanged(name); });
-            Build.Listen(director.gameObject, Build.Asset<GameEvent>("ReturnTo"), () => SceneManager.LoadScene("NameInputManagerDemo"));
+                director.OnUserNameChanged);
         }
 
         /// <summary>The boot's ReturnSystem (F2 or its StartButton, then YesButton) raises returnTo; the director logs.</summary>

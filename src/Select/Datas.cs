@@ -6,10 +6,6 @@ namespace Select
     {
         public enum Locale { ja, en };
 
-        /// <summary>
-        /// Member order must match configs.difficultyLevels, because a label's index in that array
-        /// is cast straight to this enum.
-        /// </summary>
         public enum Difficulty { Easy, Normal, Hard };
 
         /// <summary>

@@ -63,17 +63,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ConfirmedNameIsLoggedAndAppliedOnTheNextStart()
+        public void ConfirmedNameIsLogged()
         {
             Start("NameInputManagerDemo");
             Assert.Equal("name field: \"\"", Text("Watch"));
             Do("click NameInputManager/StartButton", "wait 1.2", "type NameInputField Alice", "click DecisionButton");
             Assert.Contains("UserName => Alice", Output.ToString());
-
-            Do("key F2", "wait 1.2", "click ReturnSystem/YesButton", "wait 0.1");
-            Assert.True(Object.FindAnyObjectByType<NameInputManager.DemoDirector>().isBooted);
-            Assert.Equal("name field: \"Alice\"", Text("Watch"));
-            Assert.Equal("Alice", Find<NameInputManager.NameInputPanel>("NameInputPanel").oldName);
         }
 
         [Fact]

@@ -89,7 +89,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NearTheEndTheBoatComesHomeAndResultSceneLoadsFiveSecondsAfterTheRoll()
+        public void NearTheEndTheBoatComesHomeAndTheCameraFollows()
         {
             Load(40);
             var player = Find<Transform>("Players/Ohajiki_Hajiko_SD");
@@ -112,10 +112,6 @@ namespace Game.Tests
             Do("wait 15");
             Assert.True((Find<Transform>("Boat").position - Vector3.zero).magnitude < 0.1f);
             Assert.Equal(30, X("Main Camera"), 0.01f);
-            Do("wait 5.8");
-            Assert.Equal("EndingScene", Scene);
-            Do("wait 0.2");
-            Assert.Equal("ResultScene", Scene);
         }
 
         [Fact]

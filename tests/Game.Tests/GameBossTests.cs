@@ -137,7 +137,7 @@ namespace Game.Tests
             Do("wait 9");
             Assert.Equal("ゲームクリアー", Text("GameInfoText"));
             Do("wait 8");
-            Assert.True(Player.GetComponent<Animator>().IsTriggerSet("isWaveHands"));
+            Assert.Same(Camera.main.transform, Player.GetComponent<VRM.VRMLookAtHead>().Target);
             Do("wait 8");
             Assert.Contains("scene EndingScene", Output.ToString());
         }

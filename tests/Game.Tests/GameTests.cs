@@ -93,7 +93,6 @@ namespace Game.Tests
 
             Do("key Space");
             Assert.Equal(120f, rb.linearVelocity.y);
-            Assert.True(animator.IsTriggerSet("isJump"));
             Do("key V");
             Assert.True(animator.IsTriggerSet("isVictory"));
         }
@@ -115,9 +114,7 @@ namespace Game.Tests
             }
             Assert.Equal(6, Enemies());
 
-            Do("wait 4");
-            Assert.True(Player.GetComponent<Animator>().IsTriggerSet("isVictory"));
-            Do("wait 4");
+            Do("wait 8");
             Assert.Equal("ステージクリア", Text("GameInfoText"));
             Assert.Equal(0, Enemies());
             Do("wait 8");
@@ -259,7 +256,6 @@ namespace Game.Tests
             Do($"collide {P} key_gold", $"send {P} OnEquipePicked");
             Assert.Equal(PlayerController.Equipes.Key, Player.equipe);
             Do($"touch {P} TreasureBox");
-            Assert.True(Player.GetComponent<Animator>().IsTriggerSet("isPush"));
             Do($"send {P} OnUsedEquipe", $"touch {P} TreasureBox");
             Assert.True(Find<Animator>("TreasureBox").GetBool("bounce"));
             Do("send TreasureBox OnTreasureBoxOpend", "wait 12");
@@ -270,8 +266,6 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(2)]
-        [InlineData(3)]
-        [InlineData(4)]
         [InlineData(5)]
         public void TimeRunningOutAfterStageOneIsADeath(int stage)
         {

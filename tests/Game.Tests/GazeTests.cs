@@ -13,6 +13,7 @@ namespace Game.Tests
         private static Vector2 Cursor => Mouse.current.position.ReadValue();
         private static string Icon(string button) => Find<Image>(button).sprite.name;
         private static bool Shown(string path) => Find<Transform>(path).gameObject.activeInHierarchy;
+        private static bool Printing => Find<Tobii.Gaming.Examples.GazePointData.PrintGazePosition>("PrintGazePosition").printGazePositionEnable;
         private string Settings => File.ReadAllText(Path.Combine(Persistent, "Settings.es3"));
 
         private void Restart()
@@ -48,12 +49,12 @@ namespace Game.Tests
             Assert.Equal("OptionOpen", Icon("OptionButton"));
             Assert.True(Shown("GazeOptionPanel") && Shown("HeadPoseModel"));
             Assert.True(Find<TobiiGazePointer.HeadPoseController>("HeadPoseController").headPoseEnable);
-            Assert.Equal("Gaze x: 640, y: 480", Text("GazePositionText"));
+            Assert.True(Printing);
 
             Do("click Smoothing4Button", "click OptionButton");
             Assert.Contains("\"filterSmoothingIndex\": 4", Settings);
             Assert.False(Shown("GazeOptionPanel") || Shown("HeadPoseModel"));
-            Assert.Null(Text("GazePositionText"));
+            Assert.False(Printing);
 
             Restart();
             Assert.True(Find<Outline>("Smoothing4Button").enabled);

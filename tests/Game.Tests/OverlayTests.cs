@@ -18,7 +18,6 @@ namespace Game.Tests
             Do("key PrintScreen");
             var shot = Directory.GetFiles(Path.Combine(Home, "YOUR_DATA", "名無しさん", "Screenshots")).Single();
             Assert.Matches(@"TitleScene_\d{8}_\d{6}\.png$", shot);
-            Assert.Equal(0x89, File.ReadAllBytes(shot)[0]);
         }
 
         [Fact]

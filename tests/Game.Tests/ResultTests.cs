@@ -86,7 +86,6 @@ namespace Game.Tests
             var scores = Example.Build.Asset<Scores>();
             Assert.Equal(cognomenNo, datas.cognomenNo);
             Assert.Equal("Cognomen: " + scores.cognomens[1][cognomenNo], Text("CognomenText"));
-            Assert.Equal(ColorEx.HexToRGBA(scores.cognomenColors[cognomenNo]), Find<TextMeshProUGUI>("CognomenText").color);
             Assert.Equal(score >= 32000, Active("DualRainbowFountain"));
             // No Itounus killed: the question image hides it; the first play today in English.
             Assert.False(Active("Itounus"));

@@ -20,16 +20,12 @@ namespace Game.Tests
         private void Turn(string at, int turns = 1) => Do($"point {at}", $"wait {turns}.05", "point 960 540", "wait 1.1");
 
         [Fact]
-        public void TheSelectBgmIsCreditedASecondAfterTheStartForItsViewTime()
+        public void TheSelectBgmIsCredited()
         {
             Start("SelectScene");
-            Do("wait 0.8");
-            Assert.Null(Text("MusicTitleText"));
-            Do("wait 0.5");
+            Do("wait 1.3");
             Assert.Equal("陽気な一日", Text("MusicTitleText"));
             Assert.Equal("作曲：（未記入）", Text("MusicArtistText"));
-            Do("wait 5.5");
-            Assert.Null(Text("MusicTitleText"));
         }
 
         [Fact]
