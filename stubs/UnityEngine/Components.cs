@@ -345,12 +345,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = -1;
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source)
-        {
-            shader = source.shader; name = source.name; renderQueue = source.renderQueue;
-            foreach (var kv in source._props) _props[kv.Key] = kv.Value;
-            foreach (var k in source._keywords) _keywords.Add(k);
-        }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public void SetColor(string n, Color c) => _props[n] = c;
         public Color GetColor(string n) => _props.TryGetValue(n, out var v) && v is Color c ? c : Color.white;
@@ -389,7 +383,6 @@ namespace UnityEngine
         public Vector3[] vertices { get; set; } = Array.Empty<Vector3>();
         public Vector3[] normals { get; set; } = Array.Empty<Vector3>();
         public Vector2[] uv { get; set; } = Array.Empty<Vector2>();
-        public Color[] colors { get; set; } = Array.Empty<Color>();
         public int subMeshCount
         {
             get => _subMeshes.Count;
@@ -397,7 +390,6 @@ namespace UnityEngine
         }
         public int[] triangles { get => _subMeshes.SelectMany(t => t).ToArray(); set { _subMeshes.Clear(); _subMeshes.Add((int[])value.Clone()); } }
         public int[] GetTriangles(int subMesh) => (int[])_subMeshes[subMesh].Clone();
-        public void Clear() { vertices = Array.Empty<Vector3>(); normals = Array.Empty<Vector3>(); uv = Array.Empty<Vector2>(); triangles = Array.Empty<int>(); }
     }
 
     public static class SystemInfo
@@ -476,20 +468,12 @@ namespace UnityEngine
         public float length { get; set; }
     }
 
-    /// <summary>Plays nothing; keeps the clip, volume and whether it was started, so scripts can read them.</summary>
+    /// <summary>Plays nothing; keeps the clip it was given.</summary>
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
-        public float pitch = 1f;
-        public bool loop;
-        public float time { get; set; }
-        private float _startedAt = -1f;
-        public bool isPlaying =>
-            _startedAt >= 0f && clip != null && (loop || Time.unscaledTime - _startedAt < clip.length);
-        public void Play() { _startedAt = Time.unscaledTime; time = 0f; }
+        public void Play() { }
         public void PlayOneShot(AudioClip c) { }
-        public void Stop() => _startedAt = -1f;
     }
 
     public sealed class AudioListener : Behaviour

@@ -13,7 +13,6 @@ namespace UnityEngine
         internal string _scene;
         private Transform _transform;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Array.Empty<Type>()) { }
         public GameObject(string name, params Type[] components)
         {

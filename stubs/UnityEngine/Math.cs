@@ -81,13 +81,6 @@ namespace UnityEngine
         public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 
-    public struct Vector4
-    {
-        public float x, y, z, w;
-        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2}, {w:F2})";
-    }
-
     public struct Quaternion : IEquatable<Quaternion>
     {
         public float x, y, z, w;
@@ -363,7 +356,6 @@ namespace UnityEngine
     {
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
         public Vector2 size { get => new(width, height); set { width = value.x; height = value.y; } }
         public Vector2 center => new(x + width / 2, y + height / 2);
         public Vector2 min => new(xMin, yMin);
@@ -382,7 +374,6 @@ namespace UnityEngine
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
         public Vector3 extents => size * 0.5f;
         public Vector3 min => center - extents;
-        public Vector3 max => center + extents;
     }
 
     public static class Mathf

@@ -17,7 +17,6 @@ namespace UnityEngine.UI
     {
         public Vector3 position;
         public Color32 color;
-        public Vector4 uv0;
         public static UIVertex simpleVert => new() { color = Color.white };
     }
 
