@@ -11,7 +11,7 @@ namespace DG.Tweening
     public delegate void TweenCallback<in T>(T value);
 
     public enum Ease { Linear, OutQuad, InOutCubic, InExpo, OutExpo, OutBack, OutFlash }
-    public enum LoopType { Yoyo }
+    public enum LoopType { Restart, Yoyo }
     public enum RotateMode { Fast, FastBeyond360 }
 
     /// <summary>A tweener or a sequence: the timing, loops, callbacks and link both share.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for TextMeshPro's controls: TMP_Dropdown (options, value, caption) and TMP_InputField (text and its events).
+// Stand-in for TextMeshPro's controls: TMP_Dropdown (options and value) and TMP_InputField (text and its events).
 using System;
 using System.Collections.Generic;
 using UnityEngine;

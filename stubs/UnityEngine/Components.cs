@@ -1,6 +1,6 @@
 // Stand-ins for UnityEngine's built-in components: Canvas, Camera, physics (Rigidbody moves by its velocity,
-// nothing else is simulated), rendering, audio (values stored, nothing played), Animator (parameters and the
-// state last played), particles and lights.
+// nothing else is simulated), rendering, audio (nothing played), Animator (parameters and the state last played)
+// and particles (nothing emitted).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -495,7 +495,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string state;
-        internal float started;
         public bool IsName(string name) =>
             state != null && (state == name || "Base Layer." + state == name || state == "Base Layer." + name);
     }
@@ -506,7 +505,6 @@ namespace UnityEngine
         private readonly Dictionary<string, object> _params = new();
         private readonly HashSet<string> _triggers = new();
         private string _state;
-        private float _stateStart;
         public float speed = 1f;
 
         public void SetBool(string n, bool v) => _params[n] = v;
@@ -519,12 +517,11 @@ namespace UnityEngine
         public bool IsTriggerSet(string n) => _triggers.Contains(n);
 
         public void Play(string stateName) => Play(stateName, -1, 0f);
-        public void Play(string stateName, int layer, float normalizedTime) { _state = stateName; _stateStart = Time.time; }
+        public void Play(string stateName, int layer, float normalizedTime) => _state = stateName;
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new() { state = _state, started = _stateStart };
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new() { state = _state };
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layer) =>
             new[] { new AnimatorClipInfo { clip = new AnimationClip { name = _state?.Split('.').Last() ?? "" }, weight = 1f } };
         public bool IsInTransition(int layer) => false;
-        public void Update(float deltaTime) { }
     }
 }

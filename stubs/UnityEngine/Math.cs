@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's value types and maths (Vector2/3/4, Quaternion, Matrix4x4, Color, Rect, Mathf, Random).
+// Stand-in for UnityEngine's value types and maths (Vector2/3, Quaternion, Matrix4x4, Color, Rect, Mathf, Random).
 using System;
 
 namespace UnityEngine

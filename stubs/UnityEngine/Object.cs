@@ -43,7 +43,7 @@ namespace UnityEngine
             Engine.FindObjects<T>(inactive == FindObjectsInactive.Include).ToArray();
     }
 
-    public enum FindObjectsInactive { Include }
+    public enum FindObjectsInactive { Exclude, Include }
     public enum FindObjectsSortMode { None }
     [Flags] public enum HideFlags { None = 0 }
 
