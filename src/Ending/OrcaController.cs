@@ -33,13 +33,13 @@ namespace Ending
         private void Start()
         {
             _animator = GetComponent<Animator>();
-            _initPosY = transform.position.y;
+            _initPosY = transform.localPosition.y;
 
             // 同時進行で泳いでいるように見えないように、乱数を設定して動かし始める時間をずらす
             DOVirtual.DelayedCall(Random.Range(0f, 3f), () =>
             {
                 _animator.SetFloat("Forward", 1f);
-            });
+            }).SetLink(gameObject);
             // 最初の跳躍までの時間
             Invoke("Jump", Random.Range(0f, 5f));
         }
@@ -59,13 +59,13 @@ namespace Ending
             // 跳躍の水しぶきが出現
             Instantiate(bigSplashPrefab, waterSplashPos, Quaternion.identity);
             // jumpTimeの半分で、アニメーターのUpDownを0→1へ
-            DOVirtual.Float(0, 1, jumpTime * 0.5f, value => _animator.SetFloat("UpDown", value));
+            DOVirtual.Float(0, 1, jumpTime * 0.5f, value => _animator.SetFloat("UpDown", value)).SetLink(gameObject);
             // jumpTime*0.5の遅延後、jumpTimeの半分でUpDownを1→0へ
-            DOVirtual.Float(1, 0, jumpTime * 0.5f, value => _animator.SetFloat("UpDown", value)).SetDelay(jumpTime * 0.5f);
+            DOVirtual.Float(1, 0, jumpTime * 0.5f, value => _animator.SetFloat("UpDown", value)).SetLink(gameObject).SetDelay(jumpTime * 0.5f);
             // jumpTime*1の遅延後、jumpTimeの半分でUpDownを0→-1へ
-            DOVirtual.Float(0, -1, jumpTime * 0.5f, value => _animator.SetFloat("UpDown", value)).SetDelay(jumpTime * 1f);
+            DOVirtual.Float(0, -1, jumpTime * 0.5f, value => _animator.SetFloat("UpDown", value)).SetLink(gameObject).SetDelay(jumpTime * 1f);
             // jumpTime*1.5の遅延後、jumpTimeの半分でUpDownを-1→0へ
-            DOVirtual.Float(-1, 0, jumpTime * 0.5f, value => _animator.SetFloat("UpDown", value)).SetDelay(jumpTime * 1.5f);
+            DOVirtual.Float(-1, 0, jumpTime * 0.5f, value => _animator.SetFloat("UpDown", value)).SetLink(gameObject).SetDelay(jumpTime * 1.5f);
 
             // 跳躍シーケンス
             _jumpSeq = DOTween.Sequence();
@@ -107,7 +107,7 @@ namespace Ending
             _jumpSeq.Join(transform.DOLocalMoveY(_initPosY, jumpTime * 0.2f).SetLink(gameObject).SetEase(Ease.OutExpo));
 
             // The next jump is scheduled only after this one ends, so jumps never overlap.
-            _jumpSeq.Play().OnComplete(() =>
+            _jumpSeq.Play().SetLink(gameObject).OnComplete(() =>
             {
                 // 次の跳躍までの時間
                 Invoke("Jump", Random.Range(jumpTime * 2, generateTimeRange));

@@ -85,7 +85,7 @@ namespace ExitSystem
         // ダイアログを開く
         private void OpenDialog()
         {
-            if (_isLock == false)
+            if (_isLock == false && mainPanel.activeSelf == false)
             {
                 _isLock = true;
 

@@ -44,7 +44,7 @@ namespace FPSCounter
       
             //////////////////////////////////////////////////////////////////////////////
             // 1/经过时间を計算して、fpsを計算していく
-            m_accum += Time.timeScale / Time.deltaTime;
+            m_accum += 1 / Time.unscaledDeltaTime;
             // フレームの数をカウントする
             m_frames++;
       
@@ -61,8 +61,8 @@ namespace FPSCounter
             // 一つの値が大きく違う場合でも、平均値で処理してくれる
             m_fps = m_accum / m_frames;
             // The readout is the mean of per-frame rates, not frames divided by time. Frames of
-            // 0.016 s and 0.020 s give (62.5 + 50) / 2 = 56.25. Each rate is scaled by timeScale,
-            // so a slowed game reads lower.
+            // 0.016 s and 0.020 s give (62.5 + 50) / 2 = 56.25. Each rate uses the unscaled frame
+            // time, so a slowed or paused game still reads its real rate.
             fpsText.text = "FPS: " + m_fps.ToString("f2");
       
             // 次の残り時間を設置

@@ -52,7 +52,7 @@ namespace HelpSystem
 
 
         // Initialization
-        private void Awake() 
+        private void OnEnable() 
         {
             //////////////////////////////////////////////////////////////////////////////
             // シーンをロードするたびに参照するフック
@@ -226,8 +226,9 @@ namespace HelpSystem
             SceneManager.sceneLoaded -= OnSceneLoaded;
             // Killed tweens never run their OnComplete, so the lock is released here instead.
             _isLock = false;
-            // This stops every running tween, including ones owned by other objects.
-            DOTween.KillAll();
+            // Stops only this dialog's fades.
+            coverPanel.GetComponent<CanvasGroup>().DOKill();
+            mainPanel.GetComponent<CanvasGroup>().DOKill();
         }
     }
 } // HelpSystem

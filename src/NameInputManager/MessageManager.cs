@@ -92,9 +92,9 @@ namespace NameInputManager {
                 if (_isAgreed)
                     agree.Raise();
 
-                // Exit target is half the panel height below zero, e.g. a height of 400 gives
-                // -200, leaving the panel just below the bottom edge.
-                var y = -1.0f * messagePanel.GetComponent<RectTransform>().sizeDelta.y * 0.5f;
+                // Exit target is half the panel height below zero, scaled like Init's, e.g. a height
+                // of 400 with the screen at refY gives -200, leaving the panel just below the bottom edge.
+                var y = -1.0f * Screen.height * messagePanel.GetComponent<RectTransform>().sizeDelta.y * 0.5f / transform.parent.GetComponent<CanvasScaler>().referenceResolution.y;
                 messagePanel.transform.DOMoveY(y, 0.5f)
                             .SetEase(Ease.InOutCubic)
                             .SetLink(coverPanel)

@@ -249,11 +249,11 @@ namespace Result
                 scores = ES3.Load("MyScores", "Games.es3", new int[] { });
                 playDates = ES3.Load("MyPlayDates", "Games.es3", new DateTime[] { });
             }
-            catch
+            catch (Exception e)
             {
-                names = Array.Empty<string>();
-                scores = Array.Empty<int>();
-                playDates = Array.Empty<DateTime>();
+                // An unreadable history is kept as it is, not saved over with this play alone.
+                Debug.LogWarning(e.Message);
+                return;
             }
 
             // All three lists grow by one entry together, which keeps names, scores and dates

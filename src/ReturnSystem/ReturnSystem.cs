@@ -44,10 +44,10 @@ namespace ReturnSystem {
         private bool _isLock;
 
         /// <summary>
-        /// Subscribed once here and removed in OnDisable, so every scene load resets the panels and
-        /// the start button.
+        /// Subscribed on each enable and removed in OnDisable, so every scene load resets the panels
+        /// and the start button.
         /// </summary>
-        private void Awake() {
+        private void OnEnable() {
             SceneManager.sceneLoaded += OnSceneLoaded;
         }
 
@@ -79,7 +79,7 @@ namespace ReturnSystem {
         }
 
         public void OpenDialog() {
-            if (!_isLock) {
+            if (!_isLock && !mainPanel.activeSelf) {
                 _isLock = true;
 
                 // The open dialog pauses the game at time scale 0, which would stall DOTween's

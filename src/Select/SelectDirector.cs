@@ -212,7 +212,7 @@ namespace Select
 
             var angleDiv = 360f / configs.characterInfos.Count;
 
-            var degInclined = boardDegInclined * Mathf.Rad2Deg;
+            var degInclined = boardDegInclined * Mathf.Deg2Rad;
 
             for (var i = 0; i < configs.characterInfos.Count; i++)
             {
@@ -263,7 +263,7 @@ namespace Select
         {
             var angleDiv = 360f / configs.difficultyLevels.Length;
 
-            var degInclined = difficultyDegInclined * Mathf.Rad2Deg;
+            var degInclined = difficultyDegInclined * Mathf.Deg2Rad;
 
             for (var i = 0; i < configs.difficultyLevels.Length; i++)
             {
@@ -606,6 +606,11 @@ namespace Select
         private void FullClear()
         {
             _isWaiting = true;
+
+            // Both buttons stay off while the lists are empty, until Init's turns or the scene load.
+            decisionButton.interactable = false;
+
+            cancelButton.interactable = false;
 
             if (_characterBoards.Count > 0)
             {

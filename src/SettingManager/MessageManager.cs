@@ -96,9 +96,9 @@ namespace SettingManager
             }
 
             float messagePanelHeight = messagePanel.GetComponent<RectTransform>().sizeDelta.y;
-            // Moves the panel centre half its height below the bottom edge, e.g. height 400 gives
-            // -200.
-            float y = -1 * messagePanelHeight * 0.5f;
+            // Moves the panel centre half its height below the bottom edge, scaled like Init's, e.g.
+            // height 400 with the screen at the reference height gives -200.
+            float y = -1 * Screen.height * messagePanelHeight * 0.5f / transform.parent.GetComponent<CanvasScaler>().referenceResolution.y;
         
             messagePanel.transform.DOMoveY(y, 0.5f)
                 .SetEase(Ease.InOutCubic).SetLink(coverPanel).OnComplete(() =>

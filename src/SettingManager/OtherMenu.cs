@@ -36,7 +36,6 @@ namespace SettingManager
                 
                 case "GamesInitButton":
                     button.interactable = false;
-                    _audioSource.PlayOneShot(clip);
                     messageManager.SetMessageText("全てのゲーム情報を消去します。\n成績やキャラ設定が含まれます。\nランキング情報は消えません。\nよろしいですか？");
                     // agreeType 1 erases game data such as scores and character settings. Ranking
                     // data is not touched.

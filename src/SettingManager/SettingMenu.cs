@@ -81,9 +81,10 @@ namespace SettingManager
                     isOn = DefaultValues[toggle.name];
                 }
 
-                // Toggle fires onValueChanged only on change, so visibility is applied here only
-                // when the loaded value differs from the toggle's current state.
+                // Toggle fires onValueChanged only on change, so visibility is also applied here
+                // when the loaded value equals the toggle's current state.
                 toggle.isOn = isOn;
+                OnValueChanged(toggle);
             }
 
             _isStart = true;

@@ -89,6 +89,14 @@ namespace DG.Tweening
 
         public static Tweener DOFade(this CanvasGroup g, float endValue, float duration) =>
             Float(g, () => g.alpha, a => g.alpha = a, endValue, duration);
+
+        /// <summary>Kills the running tweens whose target is this component (completing them first if asked).</summary>
+        public static int DOKill(this Component target, bool complete = false)
+        {
+            var mine = TweenManager.tweens.FindAll(t => ReferenceEquals(t.target, target));
+            foreach (var t in mine) t.DoKill(complete);
+            return mine.Count;
+        }
     }
 
     /// <summary>DOPath's tween: the path is sampled on Catmull-Rom curves and walked by length.</summary>

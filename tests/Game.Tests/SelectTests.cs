@@ -82,7 +82,10 @@ namespace Game.Tests
             Start("SelectScene");
             Do("wait 1.2");
             Turn(Left);
-            Do("click DecisionButton", "wait 1.2", "click CancelButton", "wait 2.5");
+            Do("click DecisionButton", "wait 1.2", "click CancelButton");
+            // The ring is being rebuilt: no decision until it stands again.
+            Assert.StartsWith("no active, interactable button", Do("click DecisionButton"));
+            Do("wait 2.5");
             Assert.Equal("JK麗子", Text("CharacterNameText"));
             Assert.Equal(6, Active("CharaBoard(Clone)"));
             Assert.Equal(0, Active("DifficultyLevelText"));
