@@ -27,9 +27,9 @@ public class Breaker : MonoBehaviour
 
 	public IEnumerator SplitMesh()
 	{
-		if (GetComponent<MeshFilter>() == null || GetComponent<SkinnedMeshRenderer>() == null)
+		if (GetComponent<MeshFilter>() == null && GetComponent<SkinnedMeshRenderer>() == null)
 		{
-			yield return null;
+			yield break;
 		}
 
 		if (GetComponent<Collider>())
@@ -128,7 +128,7 @@ public class Breaker : MonoBehaviour
 				}
 				if (boyutobj.size.y <= 0)
 				{
-					boyutobj.size = new Vector3(boyutobj.size.x, MinSize, 0.1f);
+					boyutobj.size = new Vector3(boyutobj.size.x, MinSize, boyutobj.size.z);
 				}
 				if (boyutobj.size.z <= 0)
 				{

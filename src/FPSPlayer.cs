@@ -28,8 +28,8 @@ public class FPSPlayer : MonoBehaviour
 		{
 			return;
 		}
-		var mousemoveX = Input.GetAxis("Mouse X") * MouseSensitive * Time.deltaTime;
-		var mousemoveY = Input.GetAxis("Mouse Y") * MouseSensitive * Time.deltaTime;
+		var mousemoveX = Input.GetAxis("Mouse X") * MouseSensitive;
+		var mousemoveY = Input.GetAxis("Mouse Y") * MouseSensitive;
 		transform.Rotate(Vector3.up * mousemoveX);
 		// Yaw turns the body and pitch turns only the camera, so WASD follows the body's heading.
 		CameraFPS.transform.Rotate(Vector3.left * mousemoveY);

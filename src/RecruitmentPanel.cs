@@ -46,15 +46,17 @@ public class RecruitmentPanel : MonoBehaviour
 
     private void ButtonVisible()
     {
-        // At either end only one button is changed, and the other keeps its last state. With a
-        // single sprite the first branch always matches.
+        // At either end that end's button is hidden and the other is shown when there is a page
+        // to go to. With a single sprite the first branch always matches.
         if (pageCount >= (recruitmentSprites.Length - 1))
         {
             forwardButton.SetActive(false);
+            backButton.SetActive(pageCount > 0);
         }
         else if (pageCount <= 0)
         {
             backButton.SetActive(false);
+            forwardButton.SetActive(true);
         }
         else
         {

@@ -55,6 +55,11 @@ namespace LevelGauge
         /// </summary>
         private bool isPlaySE = false;
         private float elapsedTime = 0.0f;
+        /// <summary>
+        /// The running subtraction and recovery tweens. Only the newest one writes value.
+        /// </summary>
+        private Tween subtractTween = null;
+        private Tween recoveryTween = null;
 
         //////////////////////////////////////////////////////////////////////////////
         /// system
@@ -125,8 +130,11 @@ namespace LevelGauge
         /// 値を減算
         public void SubtractValue(float diff)
         {
-            // Any hit re-arms recovery, even while a recovery tween is still running.
+            // Any hit re-arms recovery and stops a recovery tween still running. A subtraction
+            // still running completes first, so overlapping hits each take their whole diff.
             isLock = false;
+            recoveryTween?.Kill();
+            subtractTween?.Kill(true);
             // 表現する値の取得(目標)
             float beforeValue = value;
             // The target is clamped to 0..initValue, so a hit larger than what remains stops at 0.
@@ -136,7 +144,7 @@ namespace LevelGauge
             //////////////////////////////////////////////////////////////////////////////
             // アニメーションの適用 
             // 0.2秒で値の変更を徐々に反映
-            DOVirtual.Float(beforeValue, afterValue, 0.2f, (_value) =>
+            subtractTween = DOVirtual.Float(beforeValue, afterValue, 0.2f, (_value) =>
             {
                 //////////////////////////////////////////////////////////////////////////////
                 //徐々に値を設定
@@ -166,6 +174,8 @@ namespace LevelGauge
                 // The lock is not cleared when the tween finishes. Only SubtractValue clears it,
                 // so recovery runs once between hits.
                 isLock = true;
+                // A subtraction still running completes first, so recovery starts where the hit ends.
+                subtractTween?.Kill(true);
                 //////////////////////////////////////////////////////////////////////////////
                 //表現する値の取得(目標)
                 float beforeValue = value;
@@ -178,7 +188,7 @@ namespace LevelGauge
                 //////////////////////////////////////////////////////////////////////////////
                 //アニメーションの適用 
                 //回復ボタンを押したら、回復量に応じた時間(最大3秒)でゲージを回復するアニメーションを実行する
-                DOVirtual.Float(beforeValue, afterValue, (diff * 3.0f), (_value) =>
+                recoveryTween = DOVirtual.Float(beforeValue, afterValue, (diff * 3.0f), (_value) =>
                 {
                     //////////////////////////////////////////////////////////////////////////////
                     //徐々に値を設定

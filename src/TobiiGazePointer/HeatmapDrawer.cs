@@ -37,9 +37,15 @@ namespace TobiiGazePointer
             // シーンがロードされた時にコールバックを追加
             SceneManager.sceneLoaded += OnSceneLoaded;
         }
+
+        void OnDestroy()
+        {
+            // Removes the callback once this object is destroyed.
+            SceneManager.sceneLoaded -= OnSceneLoaded;
+        }
         /// <summary>
-        /// The handler stays subscribed after this object is destroyed, so the Unity null check on
-        /// this skips that case.
+        /// OnDestroy unsubscribes the handler; the Unity null check on this also skips a destroyed
+        /// object.
         /// </summary>
         private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {            
@@ -283,8 +289,8 @@ namespace TobiiGazePointer
                 }
             }
             _heatmapTexture.Apply();
-            // Hides the image; OnIsHeatmapValueChanged shows it again.
-            heatmapImage.gameObject.SetActive(false);
+            // Hides the image unless the heatmap is on; OnIsHeatmapValueChanged shows it again.
+            heatmapImage.gameObject.SetActive(_isHeatmap);
             _hasDrawnHeat = false;
             _stopFlag = false;
         }

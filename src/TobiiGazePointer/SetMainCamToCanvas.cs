@@ -10,10 +10,16 @@ namespace TobiiGazePointer
             SceneManager.sceneLoaded += OnSceneLoaded;
         }
 
+        void OnDestroy()
+        {
+            // Removes the callback once this object is destroyed.
+            SceneManager.sceneLoaded -= OnSceneLoaded;
+        }
+
         private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
-            // The handler stays subscribed after this object is destroyed, so the Unity null check
-            // on this skips that case.
+            // OnDestroy unsubscribes the handler; the Unity null check on this also skips a
+            // destroyed object.
             if (this)
             {
                 // Needs a Canvas on this object. Without a main camera, the previous camera is

@@ -34,10 +34,11 @@ namespace VALMEBEX
         public Action<int, int> OnScroll;
 
         /// <summary>
-        /// In Horizontal mode, numColumns is read as the wanted row count and then replaced by the
-        /// column count it implies.
+        /// In Horizontal mode, numColumns is read as the wanted row count, kept in wantedRows for
+        /// later layouts, and then replaced by the column count it implies.
         /// </summary>
         private int numRows;
+        private int wantedRows;
 
         [Header("Editable Fields")]
         public Orientation orientation;
@@ -94,9 +95,13 @@ namespace VALMEBEX
             }
             if (orientation == Orientation.Horizontal)
             {
-                // Ceiling division. For example, 10 items with numColumns 3 gives 10/3 + 1 = 4
-                // columns.
-                numColumns = (adapter.GetCount() / numColumns) + (adapter.GetCount() % numColumns == 0 ? 0 : 1);
+                if (wantedRows == 0)
+                {
+                    wantedRows = numColumns;
+                }
+                // Ceiling division. For example, 10 items with 3 wanted rows gives 10/3 + 1 = 4
+                // columns. No items still give one column, as numRows divides by it.
+                numColumns = Mathf.Max(1, (adapter.GetCount() / wantedRows) + (adapter.GetCount() % wantedRows == 0 ? 0 : 1));
             }
 
             // Also a ceiling division: 10 items in 3 columns gives 4 rows, 10 items in 4 columns
@@ -332,9 +337,9 @@ namespace VALMEBEX
                 // Clamped so the row never passes the last row.
                 if (itemNumberInFront >= numRows)
                     itemNumberInFront = numRows - 1;
-                // The column part comes from how many items the final row holds. For example, 10
-                // items in 3 columns gives 10 % 3 = 1, so the offset is 0.
-                return (itemNumberInFront * numColumns) + ((adapter.GetCount() % numColumns == 0 ? numColumns : adapter.GetCount() % numColumns) - 1);
+                // The row's last item, or the list's last item on a final row that is not full. For
+                // example, 10 items in 3 columns gives 2 for row 0 and 9 for row 3.
+                return Mathf.Min((itemNumberInFront + 1) * numColumns, adapter.GetCount()) - 1;
             }
             else if (orientation == Orientation.Horizontal)
             {
@@ -348,7 +353,7 @@ namespace VALMEBEX
 
                     temp += largestSize.x;
 
-                    temp += divider.horizontal;
+                    temp += divider.vertical;
 
                     itemNumberInFront += 1;
                 }
@@ -366,7 +371,7 @@ namespace VALMEBEX
         // Scroll to a given item in the view [0, length - 1]
         public void ScrollTo(int index, bool smooth = true)
         {
-            if (index > adapter.GetCount() || index < 0)
+            if (index >= adapter.GetCount() || index < 0)
             {
                 Debug.LogError("Index out of bounds");
                 return;
@@ -398,12 +403,13 @@ namespace VALMEBEX
                 y = content.rect.height - viewport.rect.height;
             }
 
-            // This timer is shared with any smooth scroll still running from a plain ScrollTo
-            // call.
+            // A smooth scroll still running stops here, so only this scroll moves the content.
+            if (smoothScroll != null)
+                StopCoroutine(smoothScroll);
             smoothScrollTimeStack = 0f;
 
             if (smooth) {
-                StartCoroutine(SmoothScrollVertical(y));
+                smoothScroll = StartCoroutine(SmoothScrollVertical(y));
             }
             else {
                 content.anchoredPosition = new Vector2(content.anchoredPosition.x, y);
@@ -421,7 +427,7 @@ namespace VALMEBEX
             do {
                 yield return new WaitForEndOfFrame();
                 smoothScrollTimeStack += Time.deltaTime;
-                var currentPos = initContentPos + amountToScroll / smoothScrollTime * smoothScrollTimeStack;
+                var currentPos = initContentPos + amountToScroll / smoothScrollTime * Mathf.Min(smoothScrollTimeStack, smoothScrollTime);
                 content.anchoredPosition = new Vector2(content.anchoredPosition.x, currentPos);
             } while (smoothScrollTimeStack <= smoothScrollTime);
         }
@@ -441,9 +447,11 @@ namespace VALMEBEX
             {
                 x = content.rect.width - viewport.rect.width;
             }
+            if (smoothScroll != null)
+                StopCoroutine(smoothScroll);
             smoothScrollTimeStack = 0f;
             if (smooth) {
-                StartCoroutine(SmoothScrollHorizontal(x));
+                smoothScroll = StartCoroutine(SmoothScrollHorizontal(x));
             }
             else {
                 // Negative because content moves left to reveal later columns.
@@ -459,7 +467,7 @@ namespace VALMEBEX
             do {
                 yield return new WaitForEndOfFrame();
                 smoothScrollTimeStack += Time.deltaTime;
-                var currentPos = initContentPos + amountToScroll / smoothScrollTime * smoothScrollTimeStack;
+                var currentPos = initContentPos + amountToScroll / smoothScrollTime * Mathf.Min(smoothScrollTimeStack, smoothScrollTime);
                 content.anchoredPosition = new Vector2(-currentPos, content.anchoredPosition.y);
             } while (smoothScrollTimeStack <= smoothScrollTime);
         }
@@ -486,7 +494,10 @@ namespace VALMEBEX
             allItems.Clear();
 
             SetAdapter(adapter);
-            ScrollTo(viewPos, false);
+            if (adapter != null)
+            {
+                ScrollTo(viewPos, false);
+            }
         }
 
         /// <summary>
@@ -564,15 +575,17 @@ namespace VALMEBEX
         #endregion
         /// <summary>
         /// The Ex methods use their own duration and timer, so an Ex scroll and a plain scroll
-        /// never reset each other. The duration divides the step, so it must stay above zero.
+        /// never reset each other's timer; a new scroll of either kind stops the smooth scroll
+        /// still running. The duration divides the step, so it must stay above zero.
         /// </summary>
         private readonly float smoothScrollTimeEx = 0.5f; // value bigger than zero (0~)
         private float smoothScrollTime = 0.5f;
         private float smoothScrollTimeStack;
         private float smoothScrollTimeStackEx = 0;
+        private Coroutine smoothScroll;
 
         public void ScrollToEx(int index, bool smooth = true) {
-            if (index > adapter.GetCount() || index < 0)
+            if (index >= adapter.GetCount() || index < 0)
             {
                 Debug.LogError("Index out of bounds");
                 return;
@@ -601,10 +614,12 @@ namespace VALMEBEX
                 y = content.rect.height - viewport.rect.height;
             }
 
+            if (smoothScroll != null)
+                StopCoroutine(smoothScroll);
             smoothScrollTimeStackEx = 0f;
 
             if (smooth) {
-                StartCoroutine(SmoothScrollVerticalEx(y));
+                smoothScroll = StartCoroutine(SmoothScrollVerticalEx(y));
             }
             else {
                 content.anchoredPosition = new Vector2(content.anchoredPosition.x, y);
@@ -618,7 +633,7 @@ namespace VALMEBEX
             do {
                 yield return new WaitForEndOfFrame();
                 smoothScrollTimeStackEx += Time.deltaTime;
-                var currentPos = initContentPos + amountToScroll / smoothScrollTimeEx * smoothScrollTimeStackEx;
+                var currentPos = initContentPos + amountToScroll / smoothScrollTimeEx * Mathf.Min(smoothScrollTimeStackEx, smoothScrollTimeEx);
                 content.anchoredPosition = new Vector2(content.anchoredPosition.x, currentPos);
             } while (smoothScrollTimeStackEx <= smoothScrollTimeEx);
         }
@@ -636,9 +651,11 @@ namespace VALMEBEX
             {
                 x = content.rect.width - viewport.rect.width;
             }
+            if (smoothScroll != null)
+                StopCoroutine(smoothScroll);
             smoothScrollTimeStackEx = 0f;
             if (smooth) {
-                StartCoroutine(SmoothScrollHorizontalEx(x));
+                smoothScroll = StartCoroutine(SmoothScrollHorizontalEx(x));
             }
             else {
                 content.anchoredPosition = new Vector2(-x, content.anchoredPosition.y);
@@ -652,7 +669,7 @@ namespace VALMEBEX
             do {
                 yield return new WaitForEndOfFrame();
                 smoothScrollTimeStackEx += Time.deltaTime;
-                var currentPos = initContentPos + amountToScroll / smoothScrollTimeEx * smoothScrollTimeStackEx;
+                var currentPos = initContentPos + amountToScroll / smoothScrollTimeEx * Mathf.Min(smoothScrollTimeStackEx, smoothScrollTimeEx);
                 content.anchoredPosition = new Vector2(-currentPos, content.anchoredPosition.y);
             } while (smoothScrollTimeStackEx <= smoothScrollTimeEx);
         }

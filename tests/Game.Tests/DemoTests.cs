@@ -40,7 +40,7 @@ namespace Game.Tests
         public void PointerMovesDrainTheGaugeAndStillnessRecoversIt()
         {
             Start("LevelGaugeDemo");
-            Do("point 960 140", "wait 0.5");
+            Do("point 960 140", "wait 0.02");
             Assert.Equal("60%", Text("LevelText"));
 
             // Moving on every frame drains it into danger; once still, it recovers through anxiety to normal.
@@ -50,6 +50,30 @@ namespace Game.Tests
             Assert.Contains("yellow, shake off", seen);
             Assert.Equal("green, shake off", seen.Last());
             Assert.Equal("100%", Text("LevelText"));
+        }
+
+        [Fact]
+        public void MovesOnFollowingFramesEachTakeTheirWholeDistance()
+        {
+            Start("LevelGaugeDemo");
+            Do("point 960 440", "point 960 340", "point 960 240");
+            Assert.Equal("79%", Text("LevelText"));
+        }
+
+        [Fact]
+        public void AHitDuringRecoveryIsKept()
+        {
+            Start("LevelGaugeDemo");
+            Find<LevelGauge.DemoDirector>("DemoDirector").enabled = false;
+            var gauge = Find<LevelGauge.LevelGauge>("LevelGauge");
+            gauge.SubtractValue(0.6f);
+            Do("wait 0.3");
+            gauge.OnRecovery();
+            Do("wait 0.6");
+            var before = gauge.value;
+            gauge.SubtractValue(0.3f);
+            Do("wait 2");
+            Assert.Equal(before - 0.3f, gauge.value, 3);
         }
 
         [Fact]
@@ -109,6 +133,47 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AHorizontalGridKeepsItsShapeWhenTheScreenTurns()
+        {
+            Start("RecyclerViewExample");
+            var view = Find<VALMEBEX.RecyclerView>("RecyclerView");
+            (view.orientation, view.numColumns) = (VALMEBEX.RecyclerView.Orientation.Horizontal, 3);
+            view.FixRedraw();
+            Assert.Equal(68, view.numColumns);
+            Do("resize 800 1280");
+            Assert.Equal(68, view.numColumns);
+        }
+
+        [Fact]
+        public void AnEmptyHorizontalListGetsOneColumn()
+        {
+            Start("RecyclerViewExample");
+            var view = Find<VALMEBEX.RecyclerView>("RecyclerView");
+            view.Clear();
+            view.orientation = VALMEBEX.RecyclerView.Orientation.Horizontal;
+            view.SetAdapter(new NoItems());
+            Assert.Equal(1, view.numColumns);
+        }
+
+        private class NoItems : VALMEBEX.Adapter
+        {
+            public override int GetCount() => 0;
+            public override VALMEBEX.ListItem OnCreateView(int index) => null;
+            public override void OnBindView(VALMEBEX.ListItem item, int index) { }
+        }
+
+        [Fact]
+        public void TheLastShownIndexEndsTheRowAtTheViewportsBottom()
+        {
+            Start("RecyclerViewExample");
+            var view = Find<VALMEBEX.RecyclerView>("RecyclerView");
+            view.numColumns = 5;
+            view.FixRedraw();
+            Find<RectTransform>("Viewport/Content").anchoredPosition = new Vector2(0f, 40f);
+            Assert.Equal(54, view.GetLastViewIndex());
+        }
+
+        [Fact]
         public void BreakMeShattersIntoOneFleckPerTriangle()
         {
             Start("BreakablesDemo");
@@ -157,6 +222,27 @@ namespace Game.Tests
             Do("click BackButton", "click BackButton");
             Assert.Equal("image: Recruitment1", Text("Watch"));
             Assert.Null(Text("BackText"));
+            Assert.Equal("Forward", Text("ForwardText"));
+        }
+
+        [Fact]
+        public void FpsPlayerTurnsByTheMouseMoveWhateverTheFrameTime()
+        {
+            Start("BreakablesDemo");
+            Do("point 1060 540");
+            Assert.Equal(50f, Find<FPSPlayer>("FPSPlayer").transform.eulerAngles.y, 3);
+        }
+
+        [Fact]
+        public void RecruitmentPanelOfTwoPagesShowsBackOnTheLast()
+        {
+            Start("RecruitmentPanelDemo");
+            var panel = Find<RecruitmentPanel>("RecruitmentPanel");
+            Build.Set(panel, "recruitmentSprites", Build.Get<Sprite[]>(panel, "recruitmentSprites")[..2]);
+            Do("click ForwardButton");
+            Assert.Null(Text("ForwardText"));
+            Assert.Equal("Back", Text("BackText"));
+            Do("click BackButton");
             Assert.Equal("Forward", Text("ForwardText"));
         }
 

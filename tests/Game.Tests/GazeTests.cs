@@ -90,6 +90,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HeatDrawnAfterAllHeatFadedShowsWhileTheToggleStaysOn()
+        {
+            Start();
+            Find<TobiiGazePointer.HeatmapDrawer>("HeatmapDrawer").fadeSpeed = 9f;
+            Do("point 960 540", "toggle HeatmapToggle on", "point -10 -10", "wait 0.2");
+            Assert.Contains("Heatmap completely faded out!", Output.ToString());
+            Do("point 960 540");
+            Assert.True(Shown("HeatmapImage"));
+        }
+
+        [Fact]
         public void ParticleAndWarningTogglesSwitchTheirDisplaysAndAreRestored()
         {
             Start();
