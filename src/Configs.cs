@@ -39,7 +39,7 @@ public class Configs : ScriptableObject
             ["jStatus"] = "高校生：17歳",
             ["eStatus"] = "HighScool : age 17",
             ["jHobby"] = "ラクロス・カラオケ",
-            ["eHobby"] = "Ohajiki. Reading"
+            ["eHobby"] = "Lacrosse. Karaoke"
         },
         new()
         {
@@ -626,8 +626,8 @@ public class Configs : ScriptableObject
     /* Stage */
     public int[] smallEnemyMaxCounts = new int[]
     {
-        6,      // (Normal)
-        12,      // (Easy)
+        12,      // (Normal)
+        6,      // (Easy)
         18        // (Hard)
     };
 }

@@ -170,9 +170,11 @@ namespace Game
                     break;
             }
 
-            // Jump has no timer; it ends once layer 0 is playing the clip named "Idle" again.
+            // Jump has no timer; it ends once layer 0 is playing the clip named "Idle" again. The
+            // step that picks Jump is skipped, as the Animator still plays Idle then.
             if (
                 mode == Modes.Jump
+                && _elapsedTime > 0f
                 && _animator.GetCurrentAnimatorClipInfo(0)[0].clip.name == "Idle"
             )
             {
@@ -239,7 +241,12 @@ namespace Game
 
         void OnBecameInvisible()
         {
-            Destroy(gameObject);
+            // The whole set goes, as in Dead; a live frog also gives its place under the cap back.
+            if (!isDead)
+            {
+                FindAnyObjectByType<GameDirector>().datas.smallEnemyCount--;
+            }
+            Destroy(transform.parent.gameObject);
         }
     }
 }

@@ -32,6 +32,8 @@ namespace Game
             }
 
             var difficulty = (int)gameDirector.datas.difficulty;
+            // A pending call from an earlier run would start a second loop beside this one.
+            CancelInvoke("AddFrog");
             // Invoke goes by method name, so renaming AddFrog silently breaks the spawning chain.
             Invoke(
                 "AddFrog",

@@ -114,7 +114,7 @@ namespace Game
                     break;
                 case Modes.FreeFly:
                     transform.rotation = Quaternion.Euler(0f, Random.Range(0f, 360f), 0f);
-                    break;
+                    goto case Modes.EscapeFly;
             }
         }
 
@@ -287,6 +287,11 @@ namespace Game
 
         void OnBecameInvisible()
         {
+            // A live ghost gives its place under the cap back; a killed one already has.
+            if (!isDead)
+            {
+                FindAnyObjectByType<GameDirector>().datas.smallEnemyCount--;
+            }
             Destroy(gameObject);
         }
     }

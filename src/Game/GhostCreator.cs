@@ -46,6 +46,8 @@ namespace Game
                 _ghostContainer = GameObject.Find("GhostContainer");
             }
             var d = (int)gameDirector.datas.difficulty;
+            // A pending call from an earlier run would start a second loop beside this one.
+            CancelInvoke("AddGhost");
             Invoke("AddGhost", Random.Range(configs.ghostGenTimeRanges[d][0], configs.ghostGenTimeRanges[d][1]));
         }
 

@@ -194,9 +194,9 @@ namespace Game
         {
             if (collision.gameObject.tag == "Player" && _isAttack)
             {
-                // The vector runs from the contact point to this golem's origin and is scaled to
+                // The vector runs from this golem's origin to the contact point and is scaled to
                 // boundsPower. Clearing _isAttack limits each attack to one knockback.
-                var dir = transform.position - collision.GetContact(0).point;
+                var dir = collision.GetContact(0).point - transform.position;
                 var bv = boundsPower * dir.normalized;
                 collision.gameObject.GetComponent<PlayerController>().BlowAway(bv);
                 _isAttack = false;

@@ -105,6 +105,7 @@ namespace Game
                     _actionTime = UnityEngine.Random.Range(idleTimeRanges[0], idleTimeRanges[1]);
                     break;
                 case Modes.Run:
+                    _initAngle = false;
                     _actionTime = UnityEngine.Random.Range(runTimeRanges[0], runTimeRanges[1]);
                     _animator.SetBool("isRun", true);
                     break;
@@ -143,8 +144,7 @@ namespace Game
                         if (player)
                         {
                             var dir = new Vector3(0, 0, 0);
-                            // The heading is picked once per Run and reset only when Run ends by
-                            // timeout.
+                            // The heading is picked once per Run and reset whenever a Run begins.
                             if (!_initAngle)
                             {
                                 var distance = Vector3.Distance(player.transform.position, this.transform.position);

@@ -130,7 +130,7 @@ namespace Game
             }
             if (collision.gameObject.tag == "Player" && _isAttack)
             {
-                var dir = transform.position - collision.GetContact(0).point;
+                var dir = collision.GetContact(0).point - transform.position;
                 var bv = boundsPower * dir.normalized;
                 collision.gameObject.GetComponent<PlayerController>().BlowAway(bv);
                 _isAttack = false;

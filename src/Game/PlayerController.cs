@@ -364,7 +364,7 @@ namespace Game
         {
             // カメラの方を向く
             Vector3 currentAngle = Camera.main.transform.position - transform.position;
-            transform.DORotate(new Vector3(currentAngle.x, currentAngle.y + 160f, currentAngle.z), 0.5f).SetLink(gameObject);
+            transform.DORotate(Quaternion.LookRotation(new Vector3(currentAngle.x, 0f, currentAngle.z)).eulerAngles, 0.5f).SetLink(gameObject);
 
             // The VRM head turns to look at the camera.
             GetComponent<VRMLookAtHead>().Target = Camera.main.transform;

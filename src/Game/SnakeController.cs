@@ -137,7 +137,8 @@ namespace Game
             if (isDeath == false)
             {
                 // No death animation: the snake is removed at once, leaving only the hit effect
-                // under its parent.
+                // under its parent. The flag keeps OnBecameInvisible from counting it again.
+                isDeath = true;
                 Instantiate(swordHitParticle, transform.position, Quaternion.identity, transform.parent.transform);
                 Destroy(gameObject);
             }
@@ -157,6 +158,11 @@ namespace Game
 
         private void OnBecameInvisible()
         {
+            // A live snake gives its place under the cap back; a killed one already has.
+            if (isDeath == false)
+            {
+                FindAnyObjectByType<GameDirector>().datas.smallEnemyCount--;
+            }
             Destroy(gameObject);
         }
     }

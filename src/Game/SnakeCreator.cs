@@ -32,6 +32,8 @@ namespace Game
             }
 
             int difficultyNo = (int)gameDirector.datas.difficulty;
+            // A pending call from an earlier run would start a second loop beside this one.
+            CancelInvoke("AddSnake");
             // Invoke finds the method by its name string, so renaming AddSnake breaks the loop
             // with no compile error.
             Invoke("AddSnake", Random.Range(configs.snakeGenTimeRanges[difficultyNo][0], configs.snakeGenTimeRanges[difficultyNo][1]));

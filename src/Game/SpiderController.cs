@@ -121,6 +121,11 @@ namespace Game
         
         private void OnBecameInvisible()
         {
+            // A live spider gives its place under the cap back; a killed one already has.
+            if (isDeath == false)
+            {
+                FindAnyObjectByType<GameDirector>().datas.smallEnemyCount--;
+            }
             Destroy(gameObject);
         }
     }

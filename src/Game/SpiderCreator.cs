@@ -32,6 +32,8 @@ namespace Game
                 _spiderContainer = GameObject.Find("SpiderContainer");
             }
 
+            // A pending call from an earlier run would start a second loop beside this one.
+            CancelInvoke("AddSpider");
             // UnityEngine.Random is spelled out because System is imported and also defines
             // Random.
             Invoke("AddSpider", UnityEngine.Random.Range(configs.spiderGenTimeRanges[(int)gameDirector.datas.difficulty][0], configs.spiderGenTimeRanges[(int)gameDirector.datas.difficulty][1]));

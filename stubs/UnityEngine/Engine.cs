@@ -479,6 +479,9 @@ namespace UnityEngine
         internal static void Invoke(MonoBehaviour owner, string method, float time) =>
             _invokes.Add(new InvokeTimer { owner = owner, method = method, at = Time.time + Math.Max(0, time) });
 
+        internal static void CancelInvoke(MonoBehaviour owner, string method) =>
+            _invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && i.method == method);
+
         private static void RunInvokes()
         {
             foreach (var inv in _invokes.OrderBy(i => i.at).ToList())

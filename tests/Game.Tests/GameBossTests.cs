@@ -55,6 +55,35 @@ namespace Game.Tests
             Assert.Equal("ステージクリア", Text("GameInfoText"));
         }
 
+        [Theory]
+        [InlineData(3, "Medusa")]
+        [InlineData(4, "Golem")]
+        public void AnAttackingBossKnocksThePlayerAwayFromItself(int stage, string boss)
+        {
+            StartAt(stage);
+            Play();
+            if (stage == 3) Director.MakeBoss();
+            else Do("send Golem ChangeMode Idle");
+            Do("wait 0.1");
+            var body = GameObject.Find(boss).transform;
+            body.position = Player.transform.position + new Vector3(2f, 0f, 0f);
+            var away = Player.transform.position - body.position;
+            Do($"touch {P} {boss}", $"collide {P} {boss}");
+            Assert.True(Vector3.Dot(Player.GetComponent<Rigidbody>().linearVelocity, away) > 0f);
+        }
+
+        [Fact]
+        public void WavingHandsTurnsThePlayerUprightToTheCamera()
+        {
+            Start("GameScene");
+            Do("wait 0.1");
+            Camera.main.transform.position = Player.transform.position + new Vector3(0f, 3f, -8f);
+            Player.SetWaveHands();
+            Do("wait 0.6");
+            Assert.True(Player.transform.forward.z < -0.999f);
+            Assert.True((Player.transform.rotation * Vector3.up).y > 0.999f);
+        }
+
         /// <summary>Four sword hits on every live small enemy.</summary>
         private static void HitAllSmallEnemies()
         {

@@ -110,9 +110,9 @@ namespace Game.Tests
             for (var t = 0; t < 57; t++)
             {
                 Do("wait 1");
-                Assert.True(Enemies() <= 6 && Datas.smallEnemyCount == Enemies());
+                Assert.True(Enemies() <= 12 && Datas.smallEnemyCount == Enemies());
             }
-            Assert.Equal(6, Enemies());
+            Assert.Equal(12, Enemies());
 
             Do("wait 8");
             Assert.Equal("ステージクリア", Text("GameInfoText"));
@@ -122,6 +122,52 @@ namespace Game.Tests
             Assert.Equal(2, Datas.stageNo);
             Do("wait 3.1");
             Assert.Equal("ステージ2", Text("GameInfoText"));
+        }
+
+        [Fact]
+        public void EasyHoldsHalfAsManySmallEnemiesAsNormal()
+        {
+            Start("GameScene");
+            Datas.difficulty = global::Datas.Difficulty.Easy;
+            Play();
+            Do("wait 50");
+            Assert.Equal(6, Live<SpiderController>().Length + Live<FrogController>().Length);
+        }
+
+        [Fact]
+        public void EnemiesLeavingTheViewFreeTheirPlaceUnderTheCap()
+        {
+            Start("GameScene");
+            Build.Asset<Configs>().frogGenTimeRanges[0] = new[] { 0.5f, 0.5f };
+            Play();
+            Do("wait 3.1", "send Spider(Clone) OnBecameInvisible", "send FrogSet(Clone)/Frog OnBecameInvisible");
+            Assert.Equal(Live<SpiderController>().Length + Live<FrogController>().Length, Datas.smallEnemyCount);
+            Assert.Equal(Live<FrogController>().Length, Engine.FindByPath("FrogSet(Clone)", true).Count());
+        }
+
+        [Fact]
+        public void SnakesStoppedAndRunAgainSpawnAtOneRate()
+        {
+            StartAt(3);
+            Build.Asset<Configs>().snakeGenTimeRanges[0] = new[] { 1f, 1f };
+            Play();
+            var creator = Find<SnakeCreator>("SnakeCreator");
+            creator.Stop();
+            creator.Run();
+            Do("wait 3.5");
+            Assert.Equal(3, Live<SnakeController>().Length);
+        }
+
+        [Fact]
+        public void AGhostPickingFreeFlightFlies()
+        {
+            StartAt(2);
+            Build.Set(Find<GhostController>("Prefabs/Ghost"), "modeWeights", new[] { 0, 0, 0, 1 });
+            Play();
+            Do("wait 4.5");
+            var ghost = Live<GhostController>()[0];
+            Assert.True(ghost.GetComponent<Animator>().GetBool("isFly"));
+            Assert.True(ghost.GetComponent<Rigidbody>().linearVelocity.magnitude > 0f);
         }
 
         [Fact]
