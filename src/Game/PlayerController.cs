@@ -368,7 +368,7 @@ namespace Game
 
             // The VRM head turns to look at the camera.
             GetComponent<VRMLookAtHead>().Target = Camera.main.transform;
-            GetComponent<VRMLookAtHead>().Head = Camera.main.transform;
+            GetComponent<VRMLookAtHead>().Head = _animator.GetBoneTransform(HumanBodyBones.Head);
 
             _animator.SetTrigger("isWaveHands");
         }

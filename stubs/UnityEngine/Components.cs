@@ -104,6 +104,7 @@ namespace UnityEngine
 
     // ------------------------------------------------------------ physics
 
+    public enum HumanBodyBones { Head = 10 }
     public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
 
     public sealed class Rigidbody : Component
@@ -523,5 +524,7 @@ namespace UnityEngine
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layer) =>
             new[] { new AnimatorClipInfo { clip = new AnimationClip { name = _state?.Split('.').Last() ?? "" }, weight = 1f } };
         public bool IsInTransition(int layer) => false;
+        /// <summary>The stand-in has no humanoid avatar, so, as Unity does for a generic rig, no bone is found.</summary>
+        public Transform GetBoneTransform(HumanBodyBones bone) => null;
     }
 }
