@@ -212,7 +212,7 @@ namespace Select
 
             var angleDiv = 360f / configs.characterInfos.Count;
 
-            var degInclined = boardDegInclined * Mathf.Deg2Rad;
+            var radInclined = boardDegInclined * Mathf.Deg2Rad;
 
             for (var i = 0; i < configs.characterInfos.Count; i++)
             {
@@ -239,7 +239,7 @@ namespace Select
 
                     // y depends on z so the ring is tilted, and boardYPosDiff lifts its centre by
                     // 1.5.
-                    var yPos = -1 * zPos * Mathf.Sin(degInclined) + boardYPosDiff;
+                    var yPos = -1 * zPos * Mathf.Sin(radInclined) + boardYPosDiff;
 
                     path[j] = new Vector3(xPos, yPos, zPos);
                 }
@@ -263,7 +263,7 @@ namespace Select
         {
             var angleDiv = 360f / configs.difficultyLevels.Length;
 
-            var degInclined = difficultyDegInclined * Mathf.Deg2Rad;
+            var radInclined = difficultyDegInclined * Mathf.Deg2Rad;
 
             for (var i = 0; i < configs.difficultyLevels.Length; i++)
             {
@@ -281,7 +281,7 @@ namespace Select
 
                     var yPos = difficultyRadiusB * Mathf.Cos(angle) * difficultyScaleRatio + difficultyYPosDiff;
 
-                    var xPos = -1 * yPos * Mathf.Sin(degInclined) + difficultyXPosDiff;
+                    var xPos = -1 * yPos * Mathf.Sin(radInclined) + difficultyXPosDiff;
 
                     path[j] = new Vector3(xPos, yPos, zPos);
                 }
@@ -328,12 +328,12 @@ namespace Select
             else if (_currentScanDirection == 0)
             {
                 // 1番目のパスを取得
-                var lastPath = _characterBoardPaths[0];
+                var firstPath = _characterBoardPaths[0];
 
                 // パスを末尾に挿入
-                if (_characterBoardPaths.Remove(lastPath))
+                if (_characterBoardPaths.Remove(firstPath))
                 {
-                    _characterBoardPaths.Insert(_characterBoardPaths.Count, lastPath);
+                    _characterBoardPaths.Insert(_characterBoardPaths.Count, firstPath);
                 }
             }
         }
@@ -468,21 +468,21 @@ namespace Select
             // リスト
             {
                 // 最後尾のオブジェクトを取得
-                var firstGo = _difficultyTexts.Last();
+                var lastGo = _difficultyTexts.Last();
 
                 // 最後尾のオブジェクトを削除して，先頭に追加
-                if (_difficultyTexts.Remove(firstGo))
+                if (_difficultyTexts.Remove(lastGo))
                 {
-                    _difficultyTexts.Insert(0, firstGo);
+                    _difficultyTexts.Insert(0, lastGo);
                 }
 
                 // 最後尾のインデックスを取得
-                var firstIndex = _difficultyTextIndexs.Last();
+                var lastIndex = _difficultyTextIndexs.Last();
 
                 // 最後尾のインデックスを削除して，先頭に追加
-                if (_difficultyTextIndexs.Remove(firstIndex))
+                if (_difficultyTextIndexs.Remove(lastIndex))
                 {
-                    _difficultyTextIndexs.Insert(0, firstIndex);
+                    _difficultyTextIndexs.Insert(0, lastIndex);
                 }
             }
         }
