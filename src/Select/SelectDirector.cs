@@ -525,7 +525,7 @@ namespace Select
             sequence.Append(_characterBoards[0].transform.DOLocalMove(new Vector3(5.2f, 0.5f, 0), 1.0f).SetEase(Ease.InOutCubic));
 
             // SetRelative adds (1.5, 1.5, 0) to the current scale, leaving z unchanged.
-            sequence.Join(_characterBoards[0].transform.DOScale(new Vector3(boardYPosDiff, boardYPosDiff), 1.0f).SetEase(Ease.InOutCubic).SetRelative());
+            sequence.Join(_characterBoards[0].transform.DOScale(new Vector3(1.5f, 1.5f), 1.0f).SetEase(Ease.InOutCubic).SetRelative());
 
             // FastBeyond360 spins through the full angles. The end pose equals (0, 180, 0), a half
             // turn on y.
