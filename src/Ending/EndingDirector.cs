@@ -411,8 +411,7 @@ namespace Ending
             // If no ShortcutManager was found at Start, no screenshot is taken.
             if (_shortcutManager)
             {
-                DateTime dt = DateTime.Now;
-                string currentTime = dt.ToString("yyyyMMdd_HHmmss");
+                string currentTime = DateTime.Now.ToString("yyyyMMdd_HHmmss");
                 string fileName = SceneManager.GetActiveScene().name + "_" + currentTime;
                 // Shots go into a folder per user under dataDir, named by scene and time to the
                 // second.

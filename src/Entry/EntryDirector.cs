@@ -180,8 +180,7 @@ namespace Entry
         {
             if ((bool)_shortcutManager)
             {
-                var now = DateTime.Now;
-                var timestamp = now.ToString("yyyyMMdd_HHmmss");
+                var timestamp = DateTime.Now.ToString("yyyyMMdd_HHmmss");
                 var fileName = SceneManager.GetActiveScene().name + "_" + timestamp;
                 // The file is saved as dataDir/userName/<scene>_yyyyMMdd_HHmmss.
                 var folderName = datas.dataDir + "/" + datas.userName;

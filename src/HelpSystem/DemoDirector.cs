@@ -25,8 +25,7 @@ namespace HelpSystem
         {
             //////////////////////////////////////////////////////////////////////////////
             // ファイル名を作る
-            DateTime dt = DateTime.Now;
-            string date = dt.ToString("yyyyMMdd_HHmmss");
+            string date = DateTime.Now.ToString("yyyyMMdd_HHmmss");
             // Fixed, so every name carries stage1.
             int stageNum = 1;
             // The name is the scene name, "_stage", the number, and local time as yyyyMMdd_HHmmss.

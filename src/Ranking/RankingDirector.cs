@@ -208,8 +208,7 @@ namespace Ranking
             // ショートカットマネージャーの参照がある場合
             if (_shortcutManager)
             {
-                var date = DateTime.Now;
-                var dateString = date.ToString("yyyyMMdd_HHmmss");
+                var dateString = DateTime.Now.ToString("yyyyMMdd_HHmmss");
 
                 var fileName = $"{SceneManager.GetActiveScene().name}_{dateString}";
                 var dataPath = $"{datas.dataDir}/{datas.userName}";

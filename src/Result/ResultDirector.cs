@@ -320,10 +320,9 @@ namespace Result
             if (!_shortcutManager) return;
             
             // 現在の日時情報からファイル名作成
-            var currentDate = System.DateTime.Now;
             // The name is precise to the second, so two shots within the same second get the same
             // name.
-            var formattedDate = currentDate.ToString("yyyyMMdd_HHmmss");
+            var formattedDate = System.DateTime.Now.ToString("yyyyMMdd_HHmmss");
             var fileName = SceneManager.GetActiveScene().name + "_" + formattedDate;
             var dirPath = datas.dataDir + "/" +  datas.userName;
             _shortcutManager.TakeScreenshot(dirPath, fileName);

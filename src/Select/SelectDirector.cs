@@ -840,9 +840,7 @@ namespace Select
         {
             if (_shortcutManager)
             {
-                var now = DateTime.Now;
-
-                var formattedDateTime = now.ToString("yyyyMMdd_HHmmss");
+                var formattedDateTime = DateTime.Now.ToString("yyyyMMdd_HHmmss");
 
                 var activeSceneName = SceneManager.GetActiveScene().name + "_" + formattedDateTime;
 
