@@ -842,11 +842,11 @@ namespace Select
             {
                 var formattedDateTime = DateTime.Now.ToString("yyyyMMdd_HHmmss");
 
-                var activeSceneName = SceneManager.GetActiveScene().name + "_" + formattedDateTime;
+                var fileName = SceneManager.GetActiveScene().name + "_" + formattedDateTime;
 
                 var dataDir = datas.dataDir + "/" + datas.userName;
 
-                _shortcutManager.TakeScreenshot(dataDir, activeSceneName);
+                _shortcutManager.TakeScreenshot(dataDir, fileName);
             }
         }
 
