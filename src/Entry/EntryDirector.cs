@@ -178,7 +178,7 @@ namespace Entry
 
         public void OnScreenshoted()
         {
-            if ((bool)_shortcutManager)
+            if (_shortcutManager)
             {
                 var timestamp = DateTime.Now.ToString("yyyyMMdd_HHmmss");
                 var fileName = SceneManager.GetActiveScene().name + "_" + timestamp;

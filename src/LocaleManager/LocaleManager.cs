@@ -58,13 +58,13 @@ namespace LocaleManager
             localeDropdown.value = localeNo;
 
 
-            locale = (Locale)System.Enum.ToObject(typeof(Locale), localeNo);
+            locale = (Locale)localeNo;
         }
 
 
         public void OnDropdownValueChanged(int value)
         {
-            locale                = (Locale)System.Enum.ToObject(typeof(Locale), value);
+            locale                = (Locale)value;
             languageText.text     = languageTexts[value];
 
             // 保存

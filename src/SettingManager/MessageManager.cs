@@ -43,7 +43,7 @@ namespace SettingManager
             // scale factor is Screen.height / referenceResolution.y. With height 1080, reference
             // 1080 and panel 400, this gives 1080 × (1 + 200 / 1080) = 1280.
             float referenceResolutionY = transform.parent.GetComponent<CanvasScaler>().referenceResolution.y;
-            float currentScreenHeight = (float)Screen.height;
+            float currentScreenHeight = Screen.height;
             float messagePanelHeight = messagePanel.GetComponent<RectTransform>().sizeDelta.y;
             float y = currentScreenHeight * (1 + messagePanelHeight * 0.5f / referenceResolutionY);
             messagePanel.transform.position 
