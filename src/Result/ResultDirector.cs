@@ -139,8 +139,8 @@ namespace Result
                                  datas.killCounts["Golem"] +
                                  datas.killCounts["Itounus"];
 
-            // Only locale 0 and En set this text. Any other locale leaves it unchanged.
-            if ((int)datas.locale == 0)
+            // Only Jp and En set this text. Any other locale leaves it unchanged.
+            if (datas.locale == LocaleManager.LocaleManager.Locale.Jp)
                 numOfKilledText.text = $"倒した敵の数: {numOfAllKilled}匹";
             else if (datas.locale == LocaleManager.LocaleManager.Locale.En)
                 numOfKilledText.text = $"Num of killed: {numOfAllKilled} animal";
@@ -149,7 +149,7 @@ namespace Result
             SaveMyData();
             
             // プレイ回数
-            if ((int)datas.locale == 0)
+            if (datas.locale == LocaleManager.LocaleManager.Locale.Jp)
                 numOfPlayText.text = $"{System.DateTime.Now.Date:yyyy年M月d日}\n{LoadMyNumOfPlay()}回目のプレイ"; 
             else if (datas.locale == LocaleManager.LocaleManager.Locale.En)
                 numOfPlayText.text = $"{System.DateTime.Now.Date:yyyy, M, d}\n{LoadMyNumOfPlay()} times play";
