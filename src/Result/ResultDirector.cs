@@ -216,7 +216,7 @@ namespace Result
                 playDates = Array.Empty<DateTime>();
             }
             
-            var num = 0;
+            var numOfPlay = 0;
             // Compares dates as yyyyMMdd strings in local time, so the time of day is ignored.
             var today = DateTime.Now.ToString("yyyyMMdd");
             // The history is three parallel arrays that share one index. An empty history counts
@@ -226,9 +226,9 @@ namespace Result
                 for (var i = 0; i < playDates.Length; i++)
                 {
                     if (playDates[i].ToString("yyyyMMdd") == today && names[i] == datas.userName)
-                        num += 1;
+                        numOfPlay += 1;
                 }
-                return num;
+                return numOfPlay;
             }
             else
             {
