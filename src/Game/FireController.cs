@@ -19,23 +19,23 @@ namespace Game
         /// Called once per colliding object; Unity sends it only when the particle system's
         /// collision module has Send Collision Messages enabled.
         /// </summary>
-        private void OnParticleCollision(GameObject obj)
+        private void OnParticleCollision(GameObject other)
         {
             Animator handAnimator;
             Animator animator;
-            if (obj.tag == "Player")
+            if (other.tag == "Player")
             {
-                PlayerController player = obj.GetComponent<PlayerController>();
-                animator = obj.GetComponent<Animator>();
+                PlayerController player = other.GetComponent<PlayerController>();
+                animator = other.GetComponent<Animator>();
                 var info = animator.GetCurrentAnimatorStateInfo(0);
-                var children = Functions.EnumChildrenRecursive(obj.transform);
+                var children = Functions.EnumChildrenRecursive(other.transform);
                 handAnimator = null;
                 // The last descendant named Prop_L wins; the frying pan branch needs one to exist.
-                foreach (var c in children)
+                foreach (var child in children)
                 {
-                    if(c.name == "Prop_L")
+                    if(child.name == "Prop_L")
                     {
-                        handAnimator = c.GetComponent<Animator>();
+                        handAnimator = child.GetComponent<Animator>();
                     }
                 }
 
@@ -52,7 +52,7 @@ namespace Game
                     DOVirtual.DelayedCall(0.5f, () =>
                     {
                         handAnimator.SetBool("isCooking", true);
-                    }).SetLink(gameObject).SetLink(obj);
+                    }).SetLink(gameObject).SetLink(other);
                     DOVirtual.DelayedCall(5f, () =>
                     {
                         animator.SetBool("isCooking", false);
@@ -62,7 +62,7 @@ namespace Game
 
                         _gameDirector.OnCookingEnd();
                         Destroy(gameObject);
-                    }).SetLink(gameObject).SetLink(obj);
+                    }).SetLink(gameObject).SetLink(other);
                 }
                 else if (!player.isUsedEquipe && !info.IsName("Base Layer.Damaged") && !info.IsName("Base Layer.DamagedSword") && !info.IsName("Base Layer.DamagedItem") && !animator.IsInTransition(0) && !player.isAscension)
                 {

@@ -554,17 +554,17 @@ namespace Game {
                         
                         DOVirtual.DelayedCall(3f, () => {
                             if (!_isPlayerDied) {
-                                string stg;
+                                string infoText;
                                 if (stageNo == 5) {
-                                    stg = locales.gameClearTexts[(int)datas.locale];
+                                    infoText = locales.gameClearTexts[(int)datas.locale];
                                 }
                                 else {
-                                    stg = locales.stageClearTexts[(int)datas.locale];
+                                    infoText = locales.stageClearTexts[(int)datas.locale];
                                 }
-                                ShowGameInfoText(stg, 1);
+                                ShowGameInfoText(infoText, 1);
                             } else {
-                                var stg = locales.gameOverTexts[(int)datas.locale];
-                                ShowGameInfoText(stg, 2);
+                                var infoText = locales.gameOverTexts[(int)datas.locale];
+                                ShowGameInfoText(infoText, 2);
                                 AudioManager.SingletonMonoBehaviour<AudioManager.BGMManager>.Instance.FadeOut(1f, () => {
                                     AudioManager.SingletonMonoBehaviour<AudioManager.BGMManager>.Instance.Play("BGM/game-over1");
                                 });
@@ -873,8 +873,8 @@ namespace Game {
                 var now = System.DateTime.Now;
                 // The timestamp only goes down to seconds, so two shots in the same second get the
                 // same name.
-                var t = now.ToString("yyyyMMdd_HHmmss");
-                var fileName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "_" + t;
+                var timestamp = now.ToString("yyyyMMdd_HHmmss");
+                var fileName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "_" + timestamp;
                 var saveDir = datas.dataDir + "/" + datas.userName;
                 _shortcutManager.TakeScreenshot(saveDir, fileName);
             }

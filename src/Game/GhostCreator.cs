@@ -18,17 +18,17 @@ namespace Game
         private int _generatePoint;
         private string _dropItem;
 
-        public void Init(string dItem)
+        public void Init(string dropItem)
         {
-            var d = (int)gameDirector.datas.difficulty;
-            // Worked example: limitTime 60 and a range averaging 3 give er = 20 spawns. Then st =
-            // (int)(20 * 0.3) = 6 and ed = (int)((20 - 6) * 0.9) = 12, so the item spawn index
-            // falls in 6..11, because int Random.Range excludes ed.
-            var er = limitTime / configs.ghostGenTimeRanges[d].Average();
-            var st = (int)(er * itemGenMarginRatios[0]);
-            var ed = (int)((er - st) * (1 - itemGenMarginRatios[1]));
-            _dropItem = dItem;
-            _generatePoint = Random.Range(st, ed);
+            var difficulty = (int)gameDirector.datas.difficulty;
+            // Worked example: limitTime 60 and a range averaging 3 give spawnCount = 20 spawns.
+            // Then start = (int)(20 * 0.3) = 6 and end = (int)((20 - 6) * 0.9) = 12, so the item
+            // spawn index falls in 6..11, because int Random.Range excludes end.
+            var spawnCount = limitTime / configs.ghostGenTimeRanges[difficulty].Average();
+            var start = (int)(spawnCount * itemGenMarginRatios[0]);
+            var end = (int)((spawnCount - start) * (1 - itemGenMarginRatios[1]));
+            _dropItem = dropItem;
+            _generatePoint = Random.Range(start, end);
             _generateCount = 0;
         }
 
@@ -45,10 +45,10 @@ namespace Game
             {
                 _ghostContainer = GameObject.Find("GhostContainer");
             }
-            var d = (int)gameDirector.datas.difficulty;
+            var difficulty = (int)gameDirector.datas.difficulty;
             // A pending call from an earlier run would start a second loop beside this one.
             CancelInvoke("AddGhost");
-            Invoke("AddGhost", Random.Range(configs.ghostGenTimeRanges[d][0], configs.ghostGenTimeRanges[d][1]));
+            Invoke("AddGhost", Random.Range(configs.ghostGenTimeRanges[difficulty][0], configs.ghostGenTimeRanges[difficulty][1]));
         }
 
         public void Stop()
@@ -57,9 +57,9 @@ namespace Game
             if (_ghostContainer != null)
             {
                 // Every child of the container must carry a GhostController.
-                foreach (Transform g in _ghostContainer.transform.GetChildren())
+                foreach (Transform ghost in _ghostContainer.transform.GetChildren())
                 {
-                    g.GetComponent<GhostController>().Dead();
+                    ghost.GetComponent<GhostController>().Dead();
                 }
             }
         }
@@ -70,8 +70,8 @@ namespace Game
             {
                 return;
             }
-            var d = (int)gameDirector.datas.difficulty;
-            if (gameDirector.datas.smallEnemyCount < configs.smallEnemyMaxCounts[d])
+            var difficulty = (int)gameDirector.datas.difficulty;
+            if (gameDirector.datas.smallEnemyCount < configs.smallEnemyMaxCounts[difficulty])
             {
                 var ghostObject = Instantiate(ghosts[Random.Range(0, ghosts.Length)], Vector3.zero, Quaternion.identity, _ghostContainer.transform);
                 var gKey = ghostObject.transform.Find("key_gold").gameObject;
@@ -89,18 +89,18 @@ namespace Game
                     item.SetActive(true);
                 }
                 var ghostController = ghostObject.GetComponent<GhostController>();
-                ghostController.flyAccelRanges = configs.ghostFlyAccelRanges[d];
-                ghostController.idleTimeRanges = configs.ghostIdleTimeRanges[d];
-                ghostController.flyTimeRanges = configs.ghostFlyTimeRanges[d];
-                ghostController.skillBootRanges = configs.ghostSkillBootRanges[d];
-                ghostController.damagePoint = configs.ghostDamagePoints[d];
-                ghostController.hp = configs.ghostHPs[d];
+                ghostController.flyAccelRanges = configs.ghostFlyAccelRanges[difficulty];
+                ghostController.idleTimeRanges = configs.ghostIdleTimeRanges[difficulty];
+                ghostController.flyTimeRanges = configs.ghostFlyTimeRanges[difficulty];
+                ghostController.skillBootRanges = configs.ghostSkillBootRanges[difficulty];
+                ghostController.damagePoint = configs.ghostDamagePoints[difficulty];
+                ghostController.hp = configs.ghostHPs[difficulty];
                 _generateCount++;
                 gameDirector.datas.smallEnemyCount++; ;
             }
             // This reschedules even at the cap, so spawning resumes once enemies die. Only _stop
             // ends the chain.
-            Invoke("AddGhost", Random.Range(configs.ghostGenTimeRanges[d][0], configs.ghostGenTimeRanges[d][1]));
+            Invoke("AddGhost", Random.Range(configs.ghostGenTimeRanges[difficulty][0], configs.ghostGenTimeRanges[difficulty][1]));
         }
     }
 }

@@ -72,11 +72,11 @@ namespace Game
             }
         }
 
-        public void ChangeMode(string mod)
+        public void ChangeMode(string modeName)
         {
             // Enum.Parse throws for any name not in Modes. _elapsedTime is reset for every mode,
             // so each timer starts from zero.
-            mode = (Modes)System.Enum.Parse(typeof(Modes), mod);
+            mode = (Modes)System.Enum.Parse(typeof(Modes), modeName);
             _elapsedTime = 0f;
             switch (mode)
             {
@@ -197,8 +197,8 @@ namespace Game
                 // The vector runs from this golem's origin to the contact point and is scaled to
                 // boundsPower. Clearing _isAttack limits each attack to one knockback.
                 var dir = collision.GetContact(0).point - transform.position;
-                var bv = boundsPower * dir.normalized;
-                collision.gameObject.GetComponent<PlayerController>().BlowAway(bv);
+                var impulse = boundsPower * dir.normalized;
+                collision.gameObject.GetComponent<PlayerController>().BlowAway(impulse);
                 _isAttack = false;
             }
         }

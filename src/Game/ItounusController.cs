@@ -86,9 +86,9 @@ namespace Game
             }
         }
 
-        public void ChangeMode(string _mode)
+        public void ChangeMode(string modeName)
         {
-            mode = (Modes)Enum.Parse(typeof(Modes), _mode);
+            mode = (Modes)Enum.Parse(typeof(Modes), modeName);
             _elapsedTime = 0f;
             switch (mode)
             {

@@ -131,8 +131,8 @@ namespace Game
             if (collision.gameObject.tag == "Player" && _isAttack)
             {
                 var dir = collision.GetContact(0).point - transform.position;
-                var bv = boundsPower * dir.normalized;
-                collision.gameObject.GetComponent<PlayerController>().BlowAway(bv);
+                var impulse = boundsPower * dir.normalized;
+                collision.gameObject.GetComponent<PlayerController>().BlowAway(impulse);
                 _isAttack = false;
             }
         }

@@ -57,9 +57,9 @@ namespace Game
 
             // Effects are parented to the skeleton's parent, so the skeleton must have one. The
             // circle rises to world y = 1 over 2 s.
-            GameObject obj = Instantiate(magicCircleSimpleParticle, transform.position, Quaternion.identity, transform.parent.transform);
-            obj.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-            obj.transform.DOMoveY(1f, 2f).SetLink(obj);
+            GameObject magicCircle = Instantiate(magicCircleSimpleParticle, transform.position, Quaternion.identity, transform.parent.transform);
+            magicCircle.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            magicCircle.transform.DOMoveY(1f, 2f).SetLink(magicCircle);
 
             // Grows from zero to its prefab scale over 5 s. SetLink kills the tween if the
             // skeleton is destroyed first.

@@ -44,8 +44,8 @@ namespace Game
             _animator = GetComponentInChildren<Animator>();
             // Overrides the spawn position with a random point within radius 3.5 at height 7, with
             // a random yaw.
-            Vector2 v = Random.insideUnitCircle * 3.5f;
-            Vector3 position = new Vector3(v.x, 7f, v.y);
+            Vector2 xz = Random.insideUnitCircle * 3.5f;
+            Vector3 position = new Vector3(xz.x, 7f, xz.y);
             transform.SetPositionAndRotation(position, Quaternion.Euler(0f, Random.Range(0f, 360f), 0f));
         }
 

@@ -36,9 +36,9 @@ namespace Game
             _walkAcceleration = Random.Range(walkAccelRanges[0], walkAccelRanges[1]);
 
             // Drops from height 7 at a random point within radius 3.5, with a random yaw.
-            Vector2 v = Random.insideUnitCircle * 3.5f;
+            Vector2 xz = Random.insideUnitCircle * 3.5f;
 
-            Vector3 position = new Vector3(v.x, 7f, v.y);
+            Vector3 position = new Vector3(xz.x, 7f, xz.y);
             transform.SetPositionAndRotation(position, Quaternion.Euler(0f, Random.Range(0f, 360f), 0f));
         }
 

@@ -13,15 +13,15 @@ namespace Game
             // Dust spawns at each contact point on every physics step while any descendant of a
             // current set touches this surface. The set's own root is excluded, inactive children
             // are searched too, and null sets are skipped.
-            foreach(var obj in gameDirector.GetCurrentSets())
+            foreach(var set in gameDirector.GetCurrentSets())
             {
-                if(obj != null)
+                if(set != null)
                 {
                     // instantiate all the particle  
-                    Transform[] transforms = obj.GetComponentsInChildren<Transform>(true);
+                    Transform[] transforms = set.GetComponentsInChildren<Transform>(true);
                     foreach (Transform child in transforms)
                     {
-                        if (child.gameObject != obj)
+                        if (child.gameObject != set)
                         {
                             if(collision.gameObject == child.gameObject)
                             {
