@@ -149,13 +149,13 @@ namespace Game
                                 .normalized;
                             // The turn uses the opposite sign of this angle to steer toward the
                             // player; Move ends early once within 15 degrees either way.
-                            float rad = Vector3.SignedAngle(
+                            float angle = Vector3.SignedAngle(
                                 direction,
                                 transform.forward,
                                 Vector3.up
                             );
-                            _frogCharacter.Move(0.2f, -1f * Mathf.Sign(rad));
-                            if (rad >= -15f && rad <= 15f)
+                            _frogCharacter.Move(0.2f, -1f * Mathf.Sign(angle));
+                            if (angle >= -15f && angle <= 15f)
                             {
                                 _frogCharacter.Move(0f, 0f);
                                 ChangeMode();

@@ -45,10 +45,10 @@ namespace Game
             _animator = GetComponentInChildren<Animator>();
             // The spawn point lies within 3.5 units of the origin on XZ, 7 units up, with a random
             // yaw.
-            var dir2 = UnityEngine.Random.insideUnitCircle * 3.5f;
-            var dir3 = new Vector3(dir2.x, 7f, dir2.y);
+            var xz = UnityEngine.Random.insideUnitCircle * 3.5f;
+            var position = new Vector3(xz.x, 7f, xz.y);
             ChangeMode();
-            this.transform.SetPositionAndRotation(dir3, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f));
+            this.transform.SetPositionAndRotation(position, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f));
         }
 
         public void ChangeMode()

@@ -363,8 +363,8 @@ namespace Game
         public void SetWaveHands ()
         {
             // カメラの方を向く
-            Vector3 currentAngle = Camera.main.transform.position - transform.position;
-            transform.DORotate(Quaternion.LookRotation(new Vector3(currentAngle.x, 0f, currentAngle.z)).eulerAngles, 0.5f).SetLink(gameObject);
+            Vector3 toCamera = Camera.main.transform.position - transform.position;
+            transform.DORotate(Quaternion.LookRotation(new Vector3(toCamera.x, 0f, toCamera.z)).eulerAngles, 0.5f).SetLink(gameObject);
 
             // The VRM head turns to look at the camera.
             GetComponent<VRMLookAtHead>().Target = Camera.main.transform;
