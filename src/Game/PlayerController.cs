@@ -432,7 +432,7 @@ namespace Game
             // The ray starts _rayOffset above the pivot and reaches _rayLength down. With 0.1 and
             // 0.2 it covers 0.1 above to 0.1 below the feet. No layer mask is passed, so any
             // collider counts.
-            return (bool)hit.collider;
+            return hit.collider;
         }
 
         void OnDrawGizmos()
