@@ -227,8 +227,7 @@ namespace Game
 
         private Vector3 RotateVector(Vector3 originalVector, Vector3 axis, float angle)
         {
-            var rotatedVector = Quaternion.AngleAxis(angle, axis.normalized) * originalVector;
-            return rotatedVector;
+            return Quaternion.AngleAxis(angle, axis.normalized) * originalVector;
         }
 
         public void Hit()
