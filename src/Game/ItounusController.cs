@@ -86,9 +86,9 @@ namespace Game
             }
         }
 
-        public void ChangeMode(string _mode)
+        public void ChangeMode(string modeName)
         {
-            mode = (Modes)Enum.Parse(typeof(Modes), _mode);
+            mode = (Modes)Enum.Parse(typeof(Modes), modeName);
             _elapsedTime = 0f;
             switch (mode)
             {
@@ -227,8 +227,7 @@ namespace Game
 
         private Vector3 RotateVector(Vector3 originalVector, Vector3 axis, float angle)
         {
-            var rotatedVector = Quaternion.AngleAxis(angle, axis.normalized) * originalVector;
-            return rotatedVector;
+            return Quaternion.AngleAxis(angle, axis.normalized) * originalVector;
         }
 
         public void Hit()
